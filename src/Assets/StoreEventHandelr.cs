@@ -1,3 +1,4 @@
+using Net.Permebility.Helpers;
 using System;
 using System.Collections.Generic;
 using Assets.Scripts;

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
 using System;
-using Assets.Scripts.Static;
 using Assets.Scripts.Util;
 using Assets.Scripts.Component.Element;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Assets.Scripts.Component.Element;
-using Assets.Scripts.Static;
 using Assets.Scripts.Util;
 
 namespace Assets.Scripts.Component.Popup

@@ -333,6 +333,7 @@ namespace Assets.Scripts.Component.Element
             RoundySprite.sprite2D = texture;
             RoundyBoxCollider2D = RoundySprite.GetComponentInChildren<BoxCollider2D>();
             RoundyBoxCollider2D.size = new Vector2(48, 48);
+            RoundySprite.AddPressDragOutReleaseTrigger(new EventDelegate(OnPressed), new EventDelegate(OnDragOuted), new EventDelegate(OnReleased));
             RoundySprite.gameObject.SetActive(false);
             RoundyFrameSprite = gameObject.transform.GetChild(1).GetComponent<UI2DSprite>();
 

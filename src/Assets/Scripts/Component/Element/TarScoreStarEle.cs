@@ -1,3 +1,4 @@
+using Assets.Scripts.Util;
 using UnityEngine;
 using DG.Tweening;
 

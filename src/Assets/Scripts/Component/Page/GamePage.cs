@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Assets.Scripts.Util.Handler;
 using Assets.Scripts.Util;
 using Assets.Scripts.Component.Element;
 using Assets.Scripts.Data;
 using Assets.Scripts.Component.Popup;
 using Assets.Scripts.Component.Effect;
-using Assets.Scripts.Component.Page.Done;
-using Assets.Scripts.Util.Singleton;
 
 namespace Assets.Scripts.Component.Page
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Scripts.Component.Scene;
 using Assets.Scripts.Component.Element;
 using Assets.Scripts.Data;
 using Assets.Scripts.Util;

@@ -1,0 +1,12 @@
+namespace Assets.Scripts.Component.Element
+{
+    public enum RoundyState
+    {
+        Normal,
+        FallStart,
+        Fall,
+        MoveToLeft,
+        UndoScale,
+        UndoMove
+    }
+}

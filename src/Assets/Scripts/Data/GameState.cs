@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Data
+{
+    public enum GameState
+    {
+        Start,
+        Playing,
+        LevelClear
+    }
+}
