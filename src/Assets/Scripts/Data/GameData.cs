@@ -106,7 +106,6 @@ namespace Assets.Scripts.Data
             PlayerPrefs.SetString("GameData", Security.Encrypt(res));
         }
 
-        [XmlElement]
         public RoundyBank[][] RoundyBanks;
 
         [XmlElement]
@@ -136,7 +135,6 @@ namespace Assets.Scripts.Data
         [XmlElement]
         public List<int> scoreSteps { get; set; }
         
-        [XmlElement]
         public List<Vector3>[][] jewSteps;
 
         [XmlElement]

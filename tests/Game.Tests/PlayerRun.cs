@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Assets.Game.Util;
+
+namespace Game.Tests
+{
+    /// <summary>One launch of the built player, as the phone starts the app, with its own data folder.</summary>
+    public class PlayerRun
+    {
+        public string Output, Errors;
+        public int ExitCode;
+
+        public static string NewDataDir()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        public static PlayerRun Launch(string dataDir, string commands, int seed = 1, Dictionary<string, string> env = null)
+        {
+            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Player.dll")}\" --seed {seed}")
+            {
+                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+            };
+            info.Environment["GAME_DATA_DIR"] = dataDir;
+            foreach (var e in env ?? new Dictionary<string, string>()) info.Environment[e.Key] = e.Value;
+            using (var p = Process.Start(info))
+            {
+                var err = p.StandardError.ReadToEndAsync();
+                var output = p.StandardOutput.ReadToEndAsync();
+                p.StandardInput.Write(commands.Replace(";", "\n") + "\nquit\n");
+                p.StandardInput.Close();
+                if (!p.WaitForExit(120000)) p.Kill();
+                return new PlayerRun { Output = output.Result, Errors = err.Result, ExitCode = p.ExitCode };
+            }
+        }
+
+        /// <summary>The lines `show` printed, from the Nth `show` on (0 is the first).</summary>
+        public string[] Lines { get { return Output.Split('\n').Select(l => l.TrimEnd('\r')).ToArray(); } }
+
+        /// <summary>A value the game saved to PlayerPrefs, decrypted and deserialised with its own helpers.</summary>
+        public static T Saved<T>(string dataDir, string key = null)
+        {
+            var value = Prefs(dataDir)[key ?? typeof(T).Name];
+            return (T)SerializerHelper.Deserialize(typeof(T), Security.Decrypt(value));
+        }
+
+        public static Dictionary<string, string> Prefs(string dataDir)
+        {
+            return XDocument.Load(Path.Combine(dataDir, "PlayerPrefs.xml")).Root.Elements("pref").ToDictionary(e => (string)e.Attribute("name"), e => e.Value);
+        }
+    }
+}
