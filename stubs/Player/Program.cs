@@ -58,7 +58,7 @@ public static class Program
     {
         foreach (var widget in root.GetComponentsInChildren<UIWidget>())
         {
-            var value = widget is UILabel label ? label.text.Replace("\n", "\\n") : widget is UI2DSprite sprite && sprite.sprite2D != null ? sprite.sprite2D.name : string.Empty;
+            var value = widget is UILabel label ? label.text.Replace("\r", "").Replace("\n", "\\n") : widget is UI2DSprite sprite && sprite.sprite2D != null ? sprite.sprite2D.name : string.Empty;
             Console.WriteLine((UICamera.PathOf(widget.gameObject) + " " + value).TrimEnd());
         }
         Console.Out.Flush();

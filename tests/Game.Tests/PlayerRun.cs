@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Assets.Game.Util;
+using Assets.Scripts.Data;
 
 namespace Game.Tests
 {
@@ -48,6 +49,36 @@ namespace Game.Tests
         {
             var value = Prefs(dataDir)[key ?? typeof(T).Name];
             return (T)SerializerHelper.Deserialize(typeof(T), Security.Decrypt(value));
+        }
+
+        /// <summary>
+        /// Saves a game in progress through the game's own data classes, as a player who left it would have:
+        /// one letter a tile (r red, b blue, g green, y yellow, p pink), '.' for none, top row first.
+        /// </summary>
+        public static void SaveGame(string dataDir, int coins, int level, int score, params string[] rows)
+        {
+            var game = new GameData();
+            game.Intial();
+            game.LevelIntial();
+            game.IsContinue = true;
+            game.state = GameState.Playing;
+            game.level = level;
+            game.score = score;
+            var names = new Dictionary<char, string> { { 'r', "red" }, { 'b', "blue" }, { 'g', "green" }, { 'y', "yellow" }, { 'p', "pink" }, { '.', "pink" } };
+            for (var row = 0; row < 10; row++)
+                for (var col = 0; col < 10; col++)
+                    game.RoundyBanks[row][col] = new RoundyBank { OriRow = row, OriCol = col, Row = row, Col = col, jewName = names[rows[row][col]], IsDisappear = rows[row][col] == '.' };
+            var player = new PlayerData();
+            player.Intial();
+            player.Coins = coins;
+            var setting = new CommonSetting();
+            setting.Intial();
+            setting.IsShowHelpScreen = true;
+            setting.NotNeedRestoreFromOldVersion = true;
+            setting.LaunchCount = 1;
+            var values = new Dictionary<string, object> { { "GameData", game }, { "PlayerData", player }, { "CommonSetting", setting } };
+            new XDocument(new XElement("map", values.Select(v => new XElement("pref", new XAttribute("name", v.Key), Security.Encrypt(SerializerHelper.Serialize(v.Value))))))
+                .Save(Path.Combine(dataDir, "PlayerPrefs.xml"));
         }
 
         public static Dictionary<string, string> Prefs(string dataDir)
