@@ -33,5 +33,26 @@ namespace Game.Tests
             Assert.Equal(2, game.level);
             Assert.Equal(990 + 20 + 2000, game.score);
         }
+    
+
+        private static readonly string[] NoMoveLeft =
+        {
+            "..........", "..........", "..........", "..........", "..........",
+            "..........", "..........", "rr........", "bgbgbgbgbg", "gbgbgbgbgb"
+        };
+
+        [Fact]
+        public void OutOfMovesBelowTargetAsksToBeSavedThenEndsTheGame()
+        {
+            var dir = PlayerRun.NewDataDir();
+            PlayerRun.SaveGame(dir, 200, 1, 0, NoMoveLeft);
+            var run = PlayerRun.Launch(dir, Continue + ";tap gameContainerGo/7_0;tap gameContainerGo/7_0;wait 6;show;tap SaveMePop/bg/btnCancel;wait 8;show");
+            Assert.Contains("SaveMePop/bg/btnSaveMe/_buttonGo", run.Output);
+            Assert.DoesNotContain("no target", run.Output);
+            Assert.Contains("GameOverPop/bg/totalScoreRLabel 20", run.Output);
+            var player = PlayerRun.Saved<PlayerData>(dir);
+            Assert.Equal(20, player.HighScore);
+            Assert.False(PlayerRun.Saved<GameData>(dir).IsContinue);
+        }
     }
 }
