@@ -54,5 +54,112 @@ namespace Game.Tests
             Assert.Equal(20, player.HighScore);
             Assert.False(PlayerRun.Saved<GameData>(dir).IsContinue);
         }
+    
+
+        private const string NewGame = "wait 1;tap HelpPop/bg/btnLeft;wait 1;tap HomePage/bg/btnPlay;wait 4";
+
+        [Fact]
+        public void NewGameFillsTheBoardAndASavedGameIsOnlyReplacedWhenConfirmed()
+        {
+            var dir = PlayerRun.NewDataDir();
+            var run = PlayerRun.Launch(dir, "wait 1;tap HelpPop/bg/btnLeft;wait 1;tap HomePage/bg/btnPlay;wait 0.5;show;wait 4;show");
+            Assert.Contains("LevelPop/bg/contentUILabel Level 1\\nTarget Score\\nis 1000", run.Output);
+            var tiles = Board(run).Split('\n').Where(l => l.Contains("/RoundySprite ")).Select(l => l.Split(' ')[1]).ToList();
+            Assert.Equal(100, tiles.Count);
+            Assert.Equal(5, tiles.Distinct().Count());
+
+            PlayerRun.SaveGame(dir, 200, 3, 500, LastPair);
+            var kept = PlayerRun.Launch(dir, "wait 1;tap HomePage/bg/btnPlay;wait 1;show;tap ReStartPop/bg/btnCancel;wait 1");
+            Assert.Contains("ReStartPop/bg/btnOk/_buttonGo", kept.Output);
+            Assert.Equal(3, PlayerRun.Saved<GameData>(dir).level);
+            PlayerRun.Launch(dir, "wait 1;tap HomePage/bg/btnPlay;wait 1;tap ReStartPop/bg/btnOk;wait 4;pause");
+            Assert.Equal(1, PlayerRun.Saved<GameData>(dir).level);
+            Assert.Equal(0, PlayerRun.Saved<GameData>(dir).score);
+        }
+
+        [Fact]
+        public void ALoneTileDoesNothing()
+        {
+            var dir = PlayerRun.NewDataDir();
+            PlayerRun.SaveGame(dir, 200, 1, 0, NoMoveLeft);
+            var run = PlayerRun.Launch(dir, Continue + ";tap gameContainerGo/9_0;tap gameContainerGo/9_0;wait 2;show;pause");
+            Assert.Contains("getScoreEle/getScoreLabel\n", run.Output.Replace("\r", ""));
+            Assert.Equal(0, PlayerRun.Saved<GameData>(dir).steps);
+        }
+
+        [Fact]
+        public void ContinueRestoresTheSameBoardLevelAndScore()
+        {
+            var dir = PlayerRun.NewDataDir();
+            PlayerRun.SaveGame(dir, 200, 4, 1234, NoMoveLeft);
+            var run = PlayerRun.Launch(dir, Continue + ";show;pause");
+            Assert.Contains("levelEle/numberLabel 4", run.Output);
+            Assert.Contains("curScoreEle/numberLabel 1234", run.Output);
+            Assert.Contains("gameContainerGo/7_0/RoundySprite red", run.Output);
+            Assert.Contains("gameContainerGo/9_1/RoundySprite blue", run.Output);
+            Assert.Equal(22, Board(run).Split('\n').Count(l => l.Contains("/RoundySprite ")));
+        }
+
+        [Fact]
+        public void ABombBlastsOneTileForCoinsOrAsksForMoreCoins()
+        {
+            var dir = PlayerRun.NewDataDir();
+            PlayerRun.SaveGame(dir, 200, 1, 0, NoMoveLeft);
+            var run = PlayerRun.Launch(dir, Continue + ";tap btnBomb;tap gameContainerGo/9_0;wait 2;show;pause");
+            Assert.Contains("curCoinEle/numberLabel 195", run.Output);
+            Assert.Equal(195, PlayerRun.Saved<PlayerData>(dir).Coins);
+            Assert.Equal(0, PlayerRun.Saved<GameData>(dir).score);
+            Assert.Equal(21, Board(run).Split('\n').Count(l => l.Contains("/RoundySprite ")));
+
+            PlayerRun.SaveGame(dir, 3, 1, 0, NoMoveLeft);
+            var poor = PlayerRun.Launch(dir, Continue + ";tap btnBomb;tap gameContainerGo/9_0;wait 1;show;pause");
+            Assert.Contains("NeedMoreCoinPop", poor.Output);
+            Assert.Contains(" 2", poor.Output.Split('\n').First(l => l.StartsWith("NeedMoreCoinPop/bg/contentUILabel")));
+            Assert.Equal(3, PlayerRun.Saved<PlayerData>(dir).Coins);
+        }
+
+        [Fact]
+        public void UndoTakesBackTheLastStepForCoins()
+        {
+            var dir = PlayerRun.NewDataDir();
+            var run = PlayerRun.Launch(dir, NewGame + ";tap gameContainerGo/66;tap gameContainerGo/66;wait 3;tap btnUndo;wait 1;tap UndoComfirmPop/bg/btnOk;wait 3;show;pause");
+            Assert.Contains("curScoreEle/numberLabel 0", Board(run));
+            Assert.Contains("btnUndo/_buttonGo btn_undo_off", Board(run));
+            Assert.Equal(190, PlayerRun.Saved<PlayerData>(dir).Coins);
+            Assert.Equal(0, PlayerRun.Saved<GameData>(dir).steps);
+            Assert.True(PlayerRun.Saved<AchievementData>(dir).achi_undo_1);
+            Assert.Contains("AchievementPop/bgTopPanel/bg/contentUILabel I Regret it!", run.Output);
+        }
+
+        [Fact]
+        public void PauseMenuFlipsSettingsAndGoesHomeSavingTheBoard()
+        {
+            var dir = PlayerRun.NewDataDir();
+            var run = PlayerRun.Launch(dir, NewGame + ";key escape;wait 1;show;tap PausePop/bg/btnSound;tap PausePop/bg/btnVibrate;tap PausePop/bg/btnMenu;wait 2;show");
+            Assert.Contains("PausePop/bg/btnContinue/_buttonGo", run.Output);
+            Assert.Contains("HomePage/bg/btnContinue/_buttonGo", run.Output);
+            var setting = PlayerRun.Saved<CommonSetting>(dir);
+            Assert.False(setting.IsSound);
+            Assert.False(setting.IsWaSound);
+            Assert.True(PlayerRun.Saved<GameData>(dir).IsContinue);
+        }
+
+        [Fact]
+        public void TheLevelMapOpensAtTheCurrentLevelAndEscapeClosesIt()
+        {
+            var dir = PlayerRun.NewDataDir();
+            var run = PlayerRun.Launch(dir, NewGame + ";tap btnLevel;wait 2;show;key escape;wait 1;show");
+            Assert.Contains("StepPop/", run.Output);
+            Assert.DoesNotContain("StepPop/", Board(run));
+        }
+
+        [Fact]
+        public void TheGamePageSoundButtonFlipsSound()
+        {
+            var dir = PlayerRun.NewDataDir();
+            var run = PlayerRun.Launch(dir, NewGame + ";tap btnSound;show;pause");
+            Assert.Contains("btnSound/_buttonGo btn_sound_off", run.Output);
+            Assert.False(PlayerRun.Saved<CommonSetting>(dir).IsSound);
+        }
     }
 }
