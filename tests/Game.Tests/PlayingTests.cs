@@ -161,5 +161,44 @@ namespace Game.Tests
             Assert.Contains("btnSound/_buttonGo btn_sound_off", run.Output);
             Assert.False(PlayerRun.Saved<CommonSetting>(dir).IsSound);
         }
+    
+
+        [Fact]
+        public void SavingMeReplaysTheLevelForCoinsAndTooFewCoinsOpenTheStore()
+        {
+            var dir = PlayerRun.NewDataDir();
+            PlayerRun.SaveGame(dir, 500, 1, 0, NoMoveLeft);
+            var run = PlayerRun.Launch(dir, Continue + ";tap gameContainerGo/7_0;tap gameContainerGo/7_0;wait 6;tap SaveMePop/bg/btnSaveMe;wait 6;show;pause");
+            Assert.Contains("curCoinEle/numberLabel 400", Board(run));
+            Assert.Equal(400, PlayerRun.Saved<PlayerData>(dir).Coins);
+            Assert.Equal(1, PlayerRun.Saved<GameData>(dir).level);
+            Assert.Equal(1, PlayerRun.Saved<GameData>(dir).undoTimesSave);
+
+            PlayerRun.SaveGame(dir, 50, 1, 0, NoMoveLeft);
+            var poor = PlayerRun.Launch(dir, Continue + ";tap gameContainerGo/7_0;tap gameContainerGo/7_0;wait 6;tap SaveMePop/bg/btnSaveMe;wait 1;show");
+            Assert.Contains("StorePop/bg_Coins/_balanceNumberEle/numberLabel 50", poor.Output);
+        }
+
+        [Fact]
+        public void GameOverKeepsTheHighScoreOnTheLeaderboardAndItsButtonsLeadOn()
+        {
+            var dir = PlayerRun.NewDataDir();
+            PlayerRun.SaveGame(dir, 200, 1, 0, NoMoveLeft);
+            var over = Continue + ";tap gameContainerGo/7_0;tap gameContainerGo/7_0;wait 6;tap SaveMePop/bg/btnCancel;wait 8";
+            var run = PlayerRun.Launch(dir, over + ";tap GameOverPop/bg/btnLeaderBoard;wait 1;show");
+            Assert.Contains("GameOverPop/bg/bestScoreRLabel 20", run.Output);
+            Assert.Contains("LeaderboardPop/_globalItemsPanelGo", run.Output);
+            Assert.Contains("NameLabel Player", run.Output.Split("LeaderboardPop/bg ").Last());
+            Assert.Equal(20, PlayerRun.Saved<PlayerData>(dir).HighScore);
+
+            PlayerRun.SaveGame(dir, 200, 1, 0, NoMoveLeft);
+            Assert.Contains("HomePage/bg/btnPlay", PlayerRun.Launch(dir, over + ";tap GameOverPop/bg/btnMenu;wait 2;show").Output.Split("GameOverPop/bg/btnReStart").Last());
+            PlayerRun.SaveGame(dir, 200, 1, 0, NoMoveLeft);
+            Assert.Contains("StorePop/bg_Coins", PlayerRun.Launch(dir, over + ";tap GameOverPop/bg/btnCoinAdd;wait 1;show").Output);
+            PlayerRun.SaveGame(dir, 200, 1, 0, NoMoveLeft);
+            var again = PlayerRun.Launch(dir, over + ";tap GameOverPop/bg/btnReStart;wait 5;show");
+            Assert.Contains("curScoreEle/numberLabel 0", Board(again));
+            Assert.Equal(100, Board(again).Split('\n').Count(l => l.Contains("/RoundySprite ")));
+        }
     }
 }
