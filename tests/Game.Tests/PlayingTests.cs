@@ -200,5 +200,28 @@ namespace Game.Tests
             Assert.Contains("curScoreEle/numberLabel 0", Board(again));
             Assert.Equal(100, Board(again).Split('\n').Count(l => l.Contains("/RoundySprite ")));
         }
+    
+
+        [Fact]
+        public void ABigGroupEarnsCoinsAndPraise()
+        {
+            var dir = PlayerRun.NewDataDir();
+            PlayerRun.SaveGame(dir, 200, 1, 0, "..........", "..........", "..........", "..........", "..........",
+                "..........", "..........", "..........", "bgbgbgbgbg", "rrrrrrrrgb");
+            var run = PlayerRun.Launch(dir, Continue + ";tap gameContainerGo/9_0;tap gameContainerGo/9_0;wait 1;show;wait 3;pause");
+            Assert.Contains("niceEle", run.Output);
+            Assert.Equal(205, PlayerRun.Saved<PlayerData>(dir).Coins);
+            Assert.Equal(320, PlayerRun.Saved<GameData>(dir).score);
+        }
+
+        [Fact]
+        public void PassingLevel49PlaysTheLevelMapPass()
+        {
+            var dir = PlayerRun.NewDataDir();
+            PlayerRun.SaveGame(dir, 200, 49, 900000, LastPair);
+            var run = PlayerRun.Launch(dir, Continue + ";wait 6;tap gameContainerGo/9_0;tap gameContainerGo/9_0;wait 3" + string.Concat(Enumerable.Repeat(";tap bg/btnCancel;wait 2", 4)) + ";show");
+            Assert.Contains("getScoreLabel 2 blocks", run.Output);
+            Assert.Contains("StepPop/bgGo/bg", run.Output);
+        }
     }
 }
