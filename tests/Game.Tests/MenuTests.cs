@@ -70,6 +70,17 @@ namespace Game.Tests
             var dir = PlayerRun.NewDataDir();
             var run = PlayerRun.Launch(dir, Home + ";tap HomePage/bg/btnAchievement;wait 1;show");
             Assert.Equal(28, run.Output.Split('\n').Count(l => l.StartsWith("AchievementListPop/") && l.Contains("/ItemContainer/nameLabel ")));
+            Assert.DoesNotContain("btnSelectEle", run.Output);
+
+            PlayerRun.SaveGame(dir, 200, 1, 990, "..........", "..........", "..........", "..........", "..........",
+                "..........", "..........", "..........", "..........", "rr........");
+            PlayerRun.Launch(dir, "wait 1;tap HomePage/bg/btnContinue;wait 4;tap gameContainerGo/9_0;tap gameContainerGo/9_0;wait 3" + string.Concat(Enumerable.Repeat(";tap bg/btnCancel;wait 2", 4)));
+            Assert.True(PlayerRun.Saved<AchievementData>(dir).achi_pass_stage_1);
+            var coins = PlayerRun.Saved<PlayerData>(dir).Coins;
+            var claim = PlayerRun.Launch(dir, "wait 1;tap HomePage/bg/btnAchievement;wait 1;show;tap btnSelectEle;wait 1;show").Output.Split("/bgTop title2");
+            var buttons = claim.Select(c => c.Split('\n').Count(l => l.Contains("/btnSelectEle/"))).ToList();
+            Assert.Equal(buttons[1] - 1, buttons[2]);
+            Assert.Equal(coins + 5, PlayerRun.Saved<PlayerData>(dir).Coins);
         }
 
         [Fact]
