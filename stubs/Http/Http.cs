@@ -1,8 +1,10 @@
 // Stand-in for the Net.Permebility.Helpers HTTP helper: real HTTP (GET, or POST with the body) through HttpClient,
-// which honours the standard HTTP_PROXY setting; the callback runs on the main thread in the next frame.
+// which honours the standard HTTP_PROXY setting; the callback runs on the main thread in the next frame, and
+// frames pass in real time while a request is in flight.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 
@@ -16,6 +18,7 @@ namespace Net.Permebility.Helpers
 
         public static void DownloadStringAsync(string url, DownloadStringCompleted completed, byte[] postData, Dictionary<string, string> headers = null)
         {
+            Interlocked.Increment(ref PlayerLoop.InFlight);
             Task.Run(async () =>
             {
                 Exception error = null;
@@ -30,7 +33,11 @@ namespace Net.Permebility.Helpers
                     content = await response.Content.ReadAsStringAsync();
                 }
                 catch (Exception e) { error = e; }
-                PlayerLoop.Post(() => { if (completed != null) completed(error, content); });
+                PlayerLoop.Post(() =>
+                {
+                    Interlocked.Decrement(ref PlayerLoop.InFlight);
+                    if (completed != null) completed(error, content);
+                });
             });
         }
     }

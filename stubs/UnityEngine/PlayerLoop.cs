@@ -15,6 +15,9 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string), MethodInfo> Methods = new Dictionary<(Type, string), MethodInfo>();
         private static readonly Queue<Action> MainThread = new Queue<Action>();
 
+        /// <summary>Requests on the real network not answered yet: while there are any, frames pass in real time.</summary>
+        internal static int InFlight;
+
         public static int ExceptionCount { get; private set; }
         public static bool QuitRequested { get; internal set; }
 
@@ -84,7 +87,11 @@ namespace UnityEngine
 
         public static void Run(float seconds)
         {
-            for (var i = 0; i < (int)Math.Round(seconds / FrameTime) && !QuitRequested; i++) RunFrame();
+            for (var i = 0; i < (int)Math.Round(seconds / FrameTime) && !QuitRequested; i++)
+            {
+                if (InFlight > 0) System.Threading.Thread.Sleep((int)(FrameTime * 1000));
+                RunFrame();
+            }
         }
     }
 }

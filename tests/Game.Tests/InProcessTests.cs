@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Assets.Game.Util;
 using Assets.Scripts;
 using Assets.Scripts.Component.Element;
@@ -94,6 +95,21 @@ namespace Game.Tests
             Assert.Contains("IAB verify failed", log.ToString());
             Assert.Equal(coins, PlayerData.Instance.Coins);
             Assert.DoesNotContain("order-1", PlayerData.Instance.HandledOrderList);
+        }
+    
+
+        [Fact]
+        public void TheDebugOverlayShowsTheLastLinesSet()
+        {
+            var go = new GameObject("debug");
+            go.AddComponent<DebugStreamer>().numberOfLines = 2;
+            foreach (var line in new[] { "one", "two", "three" })
+            {
+                DebugStreamer.message = line;
+                PlayerLoop.RunFrame();
+            }
+            Assert.Equal("two\nthree", UnityEngine.Object.FindObjectsOfType<GUIText>().Single().text);
+            UnityEngine.Object.DestroyImmediate(go);
         }
     }
 }

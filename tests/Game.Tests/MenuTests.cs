@@ -45,8 +45,10 @@ namespace Game.Tests
         public void QuitPopStaysOrSavesAndQuits()
         {
             var dir = PlayerRun.NewDataDir();
-            var run = PlayerRun.Launch(dir, Home + ";key escape;wait 1;show;tap QuitPop/bg/btnContinue;wait 1;key escape;wait 1;tap QuitPop/bg/btnMenu;wait 1;show");
+            var run = PlayerRun.Launch(dir, Home + ";tap HomePage/bg/btnMore;key escape;wait 1;show;tap QuitPop/bg/btnRecommend;tap QuitPop/bg/btnContinue;wait 1;key escape;wait 1;tap QuitPop/bg/btnMenu;wait 1;show");
             Assert.Contains("QuitPop/bg/btnMenu/_buttonGo", run.Output);
+            Assert.Contains("OpenURL http://www.games-studio.example/moregames/index.html", run.Output);
+            Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=com.example.puzzle.game", run.Output);
             Assert.Equal(0, run.ExitCode);
             Assert.Single(run.Output.Split('\n').Where(l => l.StartsWith("QuitPop/bg/btnMenu")));
             Assert.Equal(1, PlayerRun.Saved<CommonSetting>(dir).LaunchCount);
