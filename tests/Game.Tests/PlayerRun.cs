@@ -41,9 +41,6 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>The lines `show` printed, from the Nth `show` on (0 is the first).</summary>
-        public string[] Lines { get { return Output.Split('\n').Select(l => l.TrimEnd('\r')).ToArray(); } }
-
         /// <summary>A value the game saved to PlayerPrefs, decrypted and deserialised with its own helpers.</summary>
         public static T Saved<T>(string dataDir, string key = null)
         {

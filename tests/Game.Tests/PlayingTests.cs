@@ -20,6 +20,12 @@ namespace Game.Tests
             return run.Output.Split("GamePage/BackContainer/bg bg_beijing").Last();
         }
 
+        /// <summary>How many tiles the last `show` listed.</summary>
+        private static int Tiles(PlayerRun run)
+        {
+            return Board(run).Split('\n').Count(l => l.Contains("/RoundySprite "));
+        }
+
         [Fact]
         public void ClearingTheBoardAddsTheLeftoverBonusAndStartsTheNextLevel()
         {
@@ -28,12 +34,11 @@ namespace Game.Tests
             var run = PlayerRun.Launch(dir, Continue + ";tap gameContainerGo/9_0;tap gameContainerGo/9_0;wait 3;show" + string.Concat(Enumerable.Repeat(";tap bg/btnCancel;wait 2", 4)) + ";wait 6;show");
             Assert.Contains("curScoreEle/numberLabel 3010", run.Output);
             Assert.Contains("levelEle/numberLabel 2", run.Output);
-            Assert.Equal(100, Board(run).Split('\n').Count(l => l.Contains("/RoundySprite ")));
+            Assert.Equal(100, Tiles(run));
             var game = PlayerRun.Saved<GameData>(dir);
             Assert.Equal(2, game.level);
             Assert.Equal(990 + 20 + 2000, game.score);
         }
-    
 
         private static readonly string[] NoMoveLeft =
         {
@@ -54,7 +59,6 @@ namespace Game.Tests
             Assert.Equal(20, player.HighScore);
             Assert.False(PlayerRun.Saved<GameData>(dir).IsContinue);
         }
-    
 
         private const string NewGame = "wait 1;tap HelpPop/bg/btnLeft;wait 1;tap HomePage/bg/btnPlay;wait 4";
 
@@ -97,7 +101,7 @@ namespace Game.Tests
             Assert.Contains("curScoreEle/numberLabel 1234", run.Output);
             Assert.Contains("gameContainerGo/7_0/RoundySprite red", run.Output);
             Assert.Contains("gameContainerGo/9_1/RoundySprite blue", run.Output);
-            Assert.Equal(22, Board(run).Split('\n').Count(l => l.Contains("/RoundySprite ")));
+            Assert.Equal(22, Tiles(run));
         }
 
         [Fact]
@@ -109,7 +113,7 @@ namespace Game.Tests
             Assert.Contains("curCoinEle/numberLabel 195", run.Output);
             Assert.Equal(195, PlayerRun.Saved<PlayerData>(dir).Coins);
             Assert.Equal(0, PlayerRun.Saved<GameData>(dir).score);
-            Assert.Equal(21, Board(run).Split('\n').Count(l => l.Contains("/RoundySprite ")));
+            Assert.Equal(21, Tiles(run));
 
             PlayerRun.SaveGame(dir, 3, 1, 0, NoMoveLeft);
             var poor = PlayerRun.Launch(dir, Continue + ";tap btnBomb;tap gameContainerGo/9_0;wait 1;show;pause");
@@ -161,7 +165,6 @@ namespace Game.Tests
             Assert.Contains("btnSound/_buttonGo btn_sound_off", run.Output);
             Assert.False(PlayerRun.Saved<CommonSetting>(dir).IsSound);
         }
-    
 
         [Fact]
         public void SavingMeReplaysTheLevelForCoinsAndTooFewCoinsOpenTheStore()
@@ -198,9 +201,8 @@ namespace Game.Tests
             PlayerRun.SaveGame(dir, 200, 1, 0, NoMoveLeft);
             var again = PlayerRun.Launch(dir, over + ";tap GameOverPop/bg/btnReStart;wait 5;show");
             Assert.Contains("curScoreEle/numberLabel 0", Board(again));
-            Assert.Equal(100, Board(again).Split('\n').Count(l => l.Contains("/RoundySprite ")));
+            Assert.Equal(100, Tiles(again));
         }
-    
 
         [Fact]
         public void ABigGroupEarnsCoinsAndPraise()
