@@ -27,11 +27,6 @@ public static class Social
     public static void Initialize()
     {
         ProfileEvents.OnLoginFinished += OnLoginFinished;
-        ProfileEvents.OnLoginFailed += (provider, message) =>
-        {
-            IsSocialLogging = false;
-            Debugger.Debug("#### Social login failed by " + message);
-        };
         ProfileEvents.OnInviteSuccess += (provider, invitedIds) => Debugger.Debug("#### Social invited " + invitedIds.Count + " friends.");
     }
 

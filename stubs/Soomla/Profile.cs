@@ -20,13 +20,12 @@ namespace Soomla.Profile
     public class UserProfile
     {
         public Provider Provider;
-        public string ProfileId, Email, Username, FirstName, LastName, AvatarLink;
+        public string ProfileId, Email;
     }
 
     public static class ProfileEvents
     {
         public static Action<UserProfile> OnLoginFinished = delegate { };
-        public static Action<Provider, string> OnLoginFailed = delegate { };
         public static Action<Provider, List<string>> OnInviteSuccess = delegate { };
     }
 
@@ -35,7 +34,7 @@ namespace Soomla.Profile
         public static void Login(Provider provider)
         {
             var user = Environment.UserName;
-            var profile = new UserProfile { Provider = provider, ProfileId = "local-" + user, Username = user, FirstName = user, Email = user + "@localhost" };
+            var profile = new UserProfile { Provider = provider, ProfileId = "local-" + user, Email = user + "@localhost" };
             PlayerLoop.Post(() => ProfileEvents.OnLoginFinished(profile));
         }
 

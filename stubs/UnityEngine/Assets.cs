@@ -99,7 +99,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop, playOnAwake = true;
-        public float pan, pitch = 1f, volume = 1f;
+        public float pan, pitch = 1f;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
