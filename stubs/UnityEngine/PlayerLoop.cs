@@ -74,7 +74,7 @@ namespace UnityEngine
                 lock (MainThread) { if (MainThread.Count == 0) break; action = MainThread.Dequeue(); }
                 try { action(); } catch (Exception e) { LogException(e); }
             }
-            foreach (var b in Behaviours.ToList())
+            foreach (var b in Behaviours.Where(b => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy).ToList())
             {
                 if (b.destroyed || !b.enabled || !b.gameObject.activeInHierarchy) continue;
                 if (!b.started) { b.started = true; b.Send("Start"); }

@@ -45,12 +45,13 @@ namespace Game.Tests
         public void QuitPopStaysOrSavesAndQuits()
         {
             var dir = PlayerRun.NewDataDir();
-            var run = PlayerRun.Launch(dir, Home + ";tap HomePage/bg/btnMore;key escape;wait 1;show;tap QuitPop/bg/btnRecommend;tap QuitPop/bg/btnContinue;wait 1;key escape;wait 1;tap QuitPop/bg/btnMenu;wait 1;show");
+            var run = PlayerRun.Launch(dir, Home + ";tap HomePage/bg/btnMore;key escape;wait 1;show;tap QuitPop/bg/btnRecommend;key escape;wait 1;tap QuitPop/bg/btnContinue;wait 1;key escape;wait 1;show;tap QuitPop/bg/btnMenu;wait 1;show");
             Assert.Contains("QuitPop/bg/btnMenu/_buttonGo", run.Output);
             Assert.Contains("OpenURL http://www.games-studio.example/moregames/index.html", run.Output);
             Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=com.example.puzzle.game", run.Output);
+            Assert.DoesNotContain("no target", run.Output);
             Assert.Equal(0, run.ExitCode);
-            Assert.Single(run.Output.Split('\n').Where(l => l.StartsWith("QuitPop/bg/btnMenu")));
+            Assert.Equal(2, run.Output.Split('\n').Count(l => l.StartsWith("QuitPop/bg/btnMenu")));
             Assert.Equal(1, PlayerRun.Saved<CommonSetting>(dir).LaunchCount);
         }
 
@@ -111,10 +112,12 @@ namespace Game.Tests
         {
             var dir = PlayerRun.NewDataDir();
             var run = PlayerRun.Launch(dir, Home + ";tap HomePage/bg/btnFreeGame;wait 1;show;web {'close':'1'};wait 1;show;tap HomePage/bg/btnFreeGame;wait 1;" +
-                "web {'click':'1','packageId':'com.game','utmSource':'s','utmMedium':'m','utmTerm':'t','utmContent':'c','utmCampaign':'p','anid':'a'};wait 1;show");
+                "web {'click':'1','packageId':'com.game','utmSource':'s','utmMedium':'m','utmTerm':'t','utmContent':'c','utmCampaign':'p','anid':'a'};wait 1;show;tap HomePage/bg/btnFreeGame;wait 1;web {'click':'1'};wait 1;show");
             Assert.Contains("WebViewPop/", run.Output);
             Assert.DoesNotContain("WebViewPop/", run.Output.Split("WebViewPop/").Last());
             Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=com.game&referrer=utm_source%3Ds%26utm_medium%3Dm", run.Output);
+            Assert.Equal(4, run.Output.Split('\n').Count(l => l.StartsWith("HomePage/bg ")));
+            Assert.Equal(1, run.ExitCode);
         }
     }
 }
