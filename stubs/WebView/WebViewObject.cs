@@ -18,10 +18,10 @@ public class WebViewObject : MonoBehaviour
     public void LoadURL(string url) { Url = url; }
     public void EvaluateJS(string js) { }
 
-    /// <summary>The page's call into the game, as Unity.call(msg) would make it.</summary>
+    /// <summary>The page's call into the game, as Unity.call(msg) would make it: the callback runs in the next frame.</summary>
     public static void SendFromPage(string message)
     {
         foreach (var view in UnityEngine.Object.FindObjectsOfType<WebViewObject>().Where(v => v._callback != null && v.Visible))
-            view._callback(message);
+            PlayerLoop.Post(() => view._callback(message));
     }
 }
