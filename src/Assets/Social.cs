@@ -55,8 +55,7 @@ public static class Social
 
     public static void SubmitScore(string board, int score)
     {
-        var userId = string.IsNullOrEmpty(PlayerData.Instance.userId) ? SystemInfo.deviceUniqueIdentifier : PlayerData.Instance.userId;
-        Scores.Submit(board, userId, PlayerData.Instance.Name, score);
+        Scores.Submit(board, PlayerData.Instance.userId, PlayerData.Instance.Name, score);
     }
 
     public static void LoadScore(int start, int count)

@@ -40,6 +40,17 @@ namespace Game.Tests
             Assert.Equal(990 + 20 + 2000, game.score);
         }
 
+        [Fact]
+        public void ATapAfterAPopSelectsTheGroupThatFellThereAndDoesNotPopIt()
+        {
+            var dir = PlayerRun.NewDataDir();
+            PlayerRun.SaveGame(dir, 200, 1, 0, "..........", "..........", "..........", "..........", "..........",
+                "..........", "b.........", "b.........", "rg........", "bb........");
+            var run = PlayerRun.Launch(dir, Continue + ";tap gameContainerGo/9_0;wait 0.5;tap gameContainerGo/9_0;wait 3;tap gameContainerGo/7_0;wait 0.1;show;pause");
+            Assert.Contains("gameContainerGo/7_0/RoundyFrame", Board(run));
+            Assert.Equal(20, PlayerRun.Saved<GameData>(dir).score);
+        }
+
         private static readonly string[] NoMoveLeft =
         {
             "..........", "..........", "..........", "..........", "..........",
@@ -193,6 +204,7 @@ namespace Game.Tests
             Assert.Contains("LeaderboardPop/_globalItemsPanelGo", run.Output);
             Assert.Contains("NameLabel Player", run.Output.Split("LeaderboardPop/bg ").Last());
             Assert.Equal(20, PlayerRun.Saved<PlayerData>(dir).HighScore);
+            Assert.True(PlayerRun.Saved<AchievementData>(dir).achi_level_top_10);
 
             PlayerRun.SaveGame(dir, 200, 1, 0, NoMoveLeft);
             Assert.Contains("HomePage/bg/btnPlay", PlayerRun.Launch(dir, over + ";tap GameOverPop/bg/btnMenu;wait 2;show").Output.Split("GameOverPop/bg/btnReStart").Last());

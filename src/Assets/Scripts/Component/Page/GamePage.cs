@@ -1274,6 +1274,7 @@ namespace Assets.Scripts.Component.Page
 
                     Rewards_Effect();
                     BtnUndoRefresh();
+                    return;
                 }
             }
             IntialFindJewels();
