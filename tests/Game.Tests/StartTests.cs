@@ -7,6 +7,8 @@ using Xunit;
 
 namespace Game.Tests
 {
+    /// <summary>Runs alone: the old-version test writes the old install's file, which every launch reads.</summary>
+    [Collection("InProcess")]
     public class StartTests
     {
         private static readonly string[] HomeButtons = { "btnPlay", "btnScoreloop", "btnAchievement", "btnSetting", "btnShop", "btnRate", "btnMore", "btnFreeGame", "btnFacebook" };
