@@ -74,16 +74,18 @@ namespace UnityEngine
                 lock (MainThread) { if (MainThread.Count == 0) break; action = MainThread.Dequeue(); }
                 try { action(); } catch (Exception e) { LogException(e); }
             }
-            foreach (var b in Behaviours.Where(b => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy).ToList())
+            foreach (var b in Behaviours.Where(Updates).ToList())
             {
-                if (b.destroyed || !b.enabled || !b.gameObject.activeInHierarchy) continue;
+                if (!Updates(b)) continue;
                 if (!b.started) { b.started = true; b.Send("Start"); }
-                if (!b.destroyed && b.enabled && b.gameObject.activeInHierarchy) b.Send("Update");
+                if (Updates(b)) b.Send("Update");
             }
             Input.EndFrame();
             foreach (var obj in ToDestroy.ToList()) Object.DestroyImmediate(obj);
             ToDestroy.Clear();
         }
+
+        private static bool Updates(Behaviour b) { return !b.destroyed && b.enabled && b.gameObject.activeInHierarchy; }
 
         public static void Run(float seconds)
         {
