@@ -150,8 +150,9 @@ namespace Game.Tests
         public void PauseMenuFlipsSettingsAndGoesHomeSavingTheBoard()
         {
             var dir = PlayerRun.NewDataDir();
-            var run = PlayerRun.Launch(dir, NewGame + ";key escape;wait 1;show;tap PausePop/bg/btnSound;tap PausePop/bg/btnVibrate;tap PausePop/bg/btnMenu;wait 2;show");
+            var run = PlayerRun.Launch(dir, NewGame + ";key escape;wait 1;tap PausePop/bg/btnReplay;wait 1;key escape;wait 1;show;tap PausePop/bg/btnSound;tap PausePop/bg/btnVibrate;tap PausePop/bg/btnMenu;wait 2;show");
             Assert.Contains("PausePop/bg/btnContinue/_buttonGo", run.Output);
+            Assert.DoesNotContain("no target", run.Output);
             Assert.Contains("HomePage/bg/btnContinue/_buttonGo", run.Output);
             var setting = PlayerRun.Saved<CommonSetting>(dir);
             Assert.False(setting.IsSound);
@@ -182,7 +183,7 @@ namespace Game.Tests
         {
             var dir = PlayerRun.NewDataDir();
             PlayerRun.SaveGame(dir, 500, 1, 0, NoMoveLeft);
-            var run = PlayerRun.Launch(dir, Continue + ";tap gameContainerGo/7_0;tap gameContainerGo/7_0;wait 6;tap SaveMePop/bg/btnSaveMe;wait 6;show;pause");
+            var run = PlayerRun.Launch(dir, Continue + ";tap gameContainerGo/7_0;tap gameContainerGo/7_0;wait 6;tap SaveMePop/bg/btnSaveMe;tap SaveMePop/bg/btnSaveMe;wait 6;show;pause");
             Assert.Contains("curCoinEle/numberLabel 400", Board(run));
             Assert.Equal(400, PlayerRun.Saved<PlayerData>(dir).Coins);
             Assert.Equal(1, PlayerRun.Saved<GameData>(dir).level);

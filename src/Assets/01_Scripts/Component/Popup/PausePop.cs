@@ -138,6 +138,7 @@ namespace Assets.Scripts.Component.Popup
 
         public void CloseComplete()
         {
+            bg.transform.DOKill();
             base.Close();
 
             if (BaseGamePage.Current != null)
@@ -271,7 +272,7 @@ namespace Assets.Scripts.Component.Popup
         {
             base.Update();
 
-            if (Input.GetKeyDown(KeyCode.Escape))
+            if (Input.GetKeyDown(KeyCode.Escape) && GameRoot.Instance.CurPop == this)
             {
                 OnContinueRelease(null);
             }

@@ -95,6 +95,7 @@ namespace Assets.Scripts.Component.Popup
 
 		public void CloseComplete()
 		{
+			bg.transform.DOKill();
 			base.Close();
 			if (IsOk && OkAction != null)
 			{

@@ -158,11 +158,13 @@ namespace Assets.Scripts.Component.Popup
 
 		public override void Close()
 		{
+			timeComplete = true;
 			bg.transform.DOLocalMoveY(700, 0.2f).OnComplete(CloseComplete);
 		}
 
 		public void CloseComplete()
 		{
+			bg.transform.DOKill();
 			base.Close();
 			if (IsOk)
 			{

@@ -129,6 +129,7 @@ namespace Assets.Scripts.Component.Element
         public void UpdateScore(ScoreData score, bool isMe = false)
         {
             Score = score;
+            rankLabel.text = score.rank.ToString(CultureInfo.InvariantCulture);
 
             if (Score.rank <= 3)
             {
