@@ -163,7 +163,7 @@ namespace Assets.Scripts
             }), null);
 
             // ae-tracker
-            AeTracker.Initialize("1.0.1");
+            AeTracker.Initialize(GameConfig.Version);
             if (CommonSetting.Instance.LaunchCount == 1)
             {
                 AeTracker.GetCurrency(StoreData.COIN_CURRENCY.Name, 200, PlayerData.Instance.Coins, "GameInitial");

@@ -68,10 +68,10 @@ namespace Assets.Scripts.Data
         public void LevelIntial()
         {
             IsContinue = false;
-            RoundyBanks = new RoundyBank[10][];
-            for (int i = 0; i < 10; i++)
+            RoundyBanks = new RoundyBank[GameConfig.ROW][];
+            for (int i = 0; i < GameConfig.ROW; i++)
             {
-                RoundyBanks[i] = new RoundyBank[10];
+                RoundyBanks[i] = new RoundyBank[GameConfig.COLUMN];
             }
 
             scoreLevel = 0;
@@ -87,11 +87,11 @@ namespace Assets.Scripts.Data
             steps = 0;
             coinsSteps = new List<int>();
             scoreSteps = new List<int>();
-            jewSteps = new List<Vector3>[10][];
-            for (int i = 0; i < 10; i++)
+            jewSteps = new List<Vector3>[GameConfig.ROW][];
+            for (int i = 0; i < GameConfig.ROW; i++)
             {
-                jewSteps[i] = new List<Vector3>[10];
-                for (int j = 0; j < 10; j++)
+                jewSteps[i] = new List<Vector3>[GameConfig.COLUMN];
+                for (int j = 0; j < GameConfig.COLUMN; j++)
                 {
                     jewSteps[i][j] = new List<Vector3>();
                     jewSteps[i][j].Add(new Vector3(i, j, 0));

@@ -50,7 +50,7 @@ namespace Assets.Scripts.Component.Element
 
             ScoreBonusEle.ChangeDelaySet = 0.2f;
 
-            ScoreBonusEle.SetNumber(2000);
+            ScoreBonusEle.SetNumber(GameConfig.SCORE_BONUS);
 
             isComplete = true;
             Delay = 0;
@@ -68,7 +68,7 @@ namespace Assets.Scripts.Component.Element
         }
         public void PlayEffect()
         {
-            ScoreBonusEle.SetNumber(2000);
+            ScoreBonusEle.SetNumber(GameConfig.SCORE_BONUS);
 
             ScoreBonusEle.tarNumber = Bonus;
 

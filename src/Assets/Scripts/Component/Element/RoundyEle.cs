@@ -332,7 +332,7 @@ namespace Assets.Scripts.Component.Element
             RoundySprite = gameObject.transform.GetChild(0).GetComponent<UI2DSprite>();
             RoundySprite.sprite2D = texture;
             RoundyBoxCollider2D = RoundySprite.GetComponentInChildren<BoxCollider2D>();
-            RoundyBoxCollider2D.size = new Vector2(48, 48);
+            RoundyBoxCollider2D.size = new Vector2(GameConfig.WIDTH, GameConfig.HEIGHT);
             RoundySprite.AddPressDragOutReleaseTrigger(new EventDelegate(OnPressed), new EventDelegate(OnDragOuted), new EventDelegate(OnReleased));
             RoundySprite.gameObject.SetActive(false);
             RoundyFrameSprite = gameObject.transform.GetChild(1).GetComponent<UI2DSprite>();
@@ -367,7 +367,7 @@ namespace Assets.Scripts.Component.Element
 
         public void SetIntialPosition()
         {
-            CurPosition = TopLeftPosition + new Vector3(Col * 48, 448 + (Col == 0 || Col == 9 ? 0 : UnityEngine.Random.Range(0, 7) * 40), 0);
+            CurPosition = TopLeftPosition + new Vector3(Col * GameConfig.WIDTH, 448 + (Col == 0 || Col == 9 ? 0 : UnityEngine.Random.Range(0, 7) * 40), 0);
             gameObject.transform.localPosition = CurPosition;
         }
 
@@ -376,7 +376,7 @@ namespace Assets.Scripts.Component.Element
         /// </summary>
         public void ResetTarPosition()
         {
-            TarPosition = TopLeftPosition + new Vector3(Col * 48, -Row * 48, 0);
+            TarPosition = TopLeftPosition + new Vector3(Col * GameConfig.WIDTH, -Row * GameConfig.HEIGHT, 0);
         }
 
         /// <summary>

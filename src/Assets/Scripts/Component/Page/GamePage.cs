@@ -383,7 +383,7 @@ namespace Assets.Scripts.Component.Page
             {
                 return;
             }
-            int tarUndoCost = Convert.ToInt32(10 * Math.Pow(2, GameData.Instance.undoTimes));
+            int tarUndoCost = Convert.ToInt32(GameConfig.COIN_UNDO * Math.Pow(2, GameData.Instance.undoTimes));
             if (PlayerData.Instance.Coins < tarUndoCost)
             {
                 NeedMoreCoinPop.Instance.CoinsNeedMore = tarUndoCost - PlayerData.Instance.Coins;
@@ -514,9 +514,9 @@ namespace Assets.Scripts.Component.Page
                 }
                 else
                 {
-                    for (int a = 0; a < 10; a++)
+                    for (int a = 0; a < GameConfig.ROW; a++)
                     {
-                        for (int b = 0; b < 10; b++)
+                        for (int b = 0; b < GameConfig.COLUMN; b++)
                         {
                             jewels_Intial[a, b].transform.parent = gameContainerGo.transform;
                         }
@@ -536,10 +536,10 @@ namespace Assets.Scripts.Component.Page
 
             if (!isSaveMe)
             {
-                jewels_Intial = new RoundyEle[10, 10];
+                jewels_Intial = new RoundyEle[GameConfig.ROW, GameConfig.COLUMN];
             }
             
-            jewels_ = new RoundyEle[10, 10];
+            jewels_ = new RoundyEle[GameConfig.ROW, GameConfig.COLUMN];
 
             levelEle.tarNumber = GameData.Instance.level;
 
@@ -586,9 +586,9 @@ namespace Assets.Scripts.Component.Page
             }
             int realIndex = 0;
             string jewName = "pink";
-            for (int row = 0; row < 10; row++)
+            for (int row = 0; row < GameConfig.ROW; row++)
             {
-                for (int col = 0; col < 10; col++)
+                for (int col = 0; col < GameConfig.COLUMN; col++)
                 {
                     RoundyEle r = jewels_Intial[row, col];
                     if (GameData.Instance.RoundyBanks[row][col] == null)
@@ -666,12 +666,12 @@ namespace Assets.Scripts.Component.Page
        
         public void LevelGet()
         {
-            jewels_Intial = new RoundyEle[10, 10];
-            jewels_ = new RoundyEle[10, 10];
+            jewels_Intial = new RoundyEle[GameConfig.ROW, GameConfig.COLUMN];
+            jewels_ = new RoundyEle[GameConfig.ROW, GameConfig.COLUMN];
 
-            for (int row = 0; row < 10; row++)
+            for (int row = 0; row < GameConfig.ROW; row++)
             {
-                for (int col = 0; col < 10; col++)
+                for (int col = 0; col < GameConfig.COLUMN; col++)
                 {
                     RoundyBank rb = GameData.Instance.RoundyBanks[row][col];
 
@@ -780,7 +780,7 @@ namespace Assets.Scripts.Component.Page
                     generateRowDelay = 0.1f;
 
                     //每行生成
-                    for (int col = 0; col < 10; col++)
+                    for (int col = 0; col < GameConfig.COLUMN; col++)
                     {
                         RoundyEle r = null;
 
@@ -807,7 +807,7 @@ namespace Assets.Scripts.Component.Page
                                 }
                                 else
                                 {
-                                    if (newRoundyList.Contains(generateRow * 10 + col))
+                                    if (newRoundyList.Contains(generateRow * GameConfig.COLUMN + col))
                                     {
                                         r = ((GameObject)Instantiate(Res.GameObjects["Roundy"], new Vector3(0, 600F, 0), Quaternion.identity)).GetComponent<RoundyEle>();
                                         r.Initialize("lpurple");
@@ -831,7 +831,7 @@ namespace Assets.Scripts.Component.Page
                                 }
                                 else
                                 {
-                                    if (newRoundyList.Contains(generateRow * 10 + col))
+                                    if (newRoundyList.Contains(generateRow * GameConfig.COLUMN + col))
                                     {
                                         r = ((GameObject)Instantiate(Res.GameObjects["Roundy"], new Vector3(0, 600F, 0), Quaternion.identity)).GetComponent<RoundyEle>();
                                         r.Initialize("white");
@@ -1023,7 +1023,7 @@ namespace Assets.Scripts.Component.Page
                 else if (generateRow == 8 && generateCol == 0)
                 {
                     int UpV = getRoundyIndex(jewels_[generateRow + 1, 0]);
-                    tarIndex = getIndex(roundyNum, UpV, 0.9f);
+                    tarIndex = getIndex(roundyNum, UpV, GameConfig.DISAPPEAR_RATE_V_MIN);
                 }
                 else
                 {
@@ -1033,17 +1033,17 @@ namespace Assets.Scripts.Component.Page
                         int UpV1 = getRoundyIndex(jewels_[generateRow, generateCol - 2]);
                         if (UpV == UpV1)
                         {
-                            tarIndex = getIndex(roundyNum, UpV, 0.9f);
+                            tarIndex = getIndex(roundyNum, UpV, GameConfig.DISAPPEAR_RATE_H_MIN);
                         }
                         else
                         {
-                            tarIndex = getIndex(roundyNum, UpV, 1.3f);
+                            tarIndex = getIndex(roundyNum, UpV, GameConfig.DISAPPEAR_RATE_H_MAX);
                         }
                     }
                     else
                     {
                         int UpV = getRoundyIndex(jewels_[generateRow, generateCol - 1]);
-                        tarIndex = getIndex(roundyNum, UpV, 0.9f);
+                        tarIndex = getIndex(roundyNum, UpV, GameConfig.DISAPPEAR_RATE_H_MIN);
                     }
                 }
             }
@@ -1055,11 +1055,11 @@ namespace Assets.Scripts.Component.Page
                     int UpV1 = getRoundyIndex(jewels_[generateRow + 2, 0]);
                     if (UpV == UpV1)//（预判下一个方块是否与上2个方块颜色一样）
                     {
-                        tarIndex = getIndex(roundyNum, UpV, 0.9f);
+                        tarIndex = getIndex(roundyNum, UpV, GameConfig.DISAPPEAR_RATE_V_MIN);
                     }
                     else
                     {
-                        tarIndex = getIndex(roundyNum, UpV, 1.4f);
+                        tarIndex = getIndex(roundyNum, UpV, GameConfig.DISAPPEAR_RATE_V_MAX);
                     }
                 }
                 else
@@ -1072,44 +1072,44 @@ namespace Assets.Scripts.Component.Page
                     {
                         if (UpV != LeftV)
                         {
-                            tarIndex = getIndexByRegion(0.9f, 0.9f, roundyNum, UpV, LeftV);
+                            tarIndex = getIndexByRegion(GameConfig.DISAPPEAR_RATE_V_MIN, GameConfig.DISAPPEAR_RATE_H_MIN, roundyNum, UpV, LeftV);
                         }
                         else
                         {
-                            tarIndex = getIndex(roundyNum, LeftV, 0.9f);
+                            tarIndex = getIndex(roundyNum, LeftV, GameConfig.DISAPPEAR_RATE_H_MIN);
                         }
                     }
                     else if (UpV == UpV1 && LeftV != LeftV1)//（预判Up方向的2个方块颜色是否一样）
                     {
                         if (UpV == LeftV)
                         {
-                            tarIndex = getIndex(roundyNum, LeftV, 0.9f);
+                            tarIndex = getIndex(roundyNum, LeftV, GameConfig.DISAPPEAR_RATE_H_MIN);
                         }
                         else
                         {
-                            tarIndex = getIndexByRegion(0.9f, 1.3f, roundyNum, UpV, LeftV);
+                            tarIndex = getIndexByRegion(GameConfig.DISAPPEAR_RATE_V_MIN, GameConfig.DISAPPEAR_RATE_H_MAX, roundyNum, UpV, LeftV);
                         }
                     }
                     else if (UpV != UpV1 && LeftV == LeftV1)//（预判Left方向的2个方块颜色是否一样）
                     {
                         if (UpV == LeftV)
                         {
-                            tarIndex = getIndex(roundyNum, LeftV, 0.9f);
+                            tarIndex = getIndex(roundyNum, LeftV, GameConfig.DISAPPEAR_RATE_H_MIN);
                         }
                         else
                         {
-                            tarIndex = getIndexByRegion(1.4f, 0.9f, roundyNum, UpV, LeftV);
+                            tarIndex = getIndexByRegion(GameConfig.DISAPPEAR_RATE_V_MAX, GameConfig.DISAPPEAR_RATE_H_MIN, roundyNum, UpV, LeftV);
                         }
                     }
                     else
                     {
                         if (UpV == LeftV)
                         {
-                            tarIndex = getIndex(roundyNum, LeftV, 0.9f);
+                            tarIndex = getIndex(roundyNum, LeftV, GameConfig.DISAPPEAR_RATE_H_MIN);
                         }
                         else
                         {
-                            tarIndex = getIndexByRegion(1.4f, 1.3f, roundyNum, UpV, LeftV);
+                            tarIndex = getIndexByRegion(GameConfig.DISAPPEAR_RATE_V_MAX, GameConfig.DISAPPEAR_RATE_H_MAX, roundyNum, UpV, LeftV);
                         }
                     }
                 }
@@ -1161,9 +1161,9 @@ namespace Assets.Scripts.Component.Page
 #region AllJewels
         void IntialFindJewels()
         {
-            for (int row = 0; row < 10; row++)
+            for (int row = 0; row < GameConfig.ROW; row++)
             {
-                for (int col = 0; col < 10; col++)
+                for (int col = 0; col < GameConfig.COLUMN; col++)
                 {
                     RoundyEle jew = jewels_[row, col];
                     if (jew != null && !jew.IsDisappear)
@@ -1187,7 +1187,7 @@ namespace Assets.Scripts.Component.Page
             }
             if (IsBomb)
             {
-                int tarBombCost = Convert.ToInt32(5 * Math.Pow(2, GameData.Instance.bombTimes));
+                int tarBombCost = Convert.ToInt32(GameConfig.COIN_BOMB * Math.Pow(2, GameData.Instance.bombTimes));
                 if (PlayerData.Instance.Coins < tarBombCost)
                 {
                     NeedMoreCoinPop.Instance.CoinsNeedMore = tarBombCost - PlayerData.Instance.Coins;
@@ -1499,9 +1499,9 @@ namespace Assets.Scripts.Component.Page
                 return false;
             }
 
-            for (int row = 0; row < 10; row++)
+            for (int row = 0; row < GameConfig.ROW; row++)
             {
-                for (int col = 0; col < 10; col++)
+                for (int col = 0; col < GameConfig.COLUMN; col++)
                 {
                     RoundyEle jew = jewels_[row, col];
                     if (jew != null && !jew.IsDisappear)
@@ -1543,7 +1543,7 @@ namespace Assets.Scripts.Component.Page
 #region HandelJewelsPosition
         void handleStepMove()
         {
-            for (int col = 0; col < 10; col++)
+            for (int col = 0; col < GameConfig.COLUMN; col++)
             {
                 RoundyEle_ROW.Clear();
 
@@ -1585,7 +1585,7 @@ namespace Assets.Scripts.Component.Page
                 //RowVerify Over
             }
             RoundyEle_COLUMN.Clear();
-            for (int col = 0; col < 10; col++)
+            for (int col = 0; col < GameConfig.COLUMN; col++)
             {
                 for (int row = 9; row >= 0; row--)
                 {
@@ -1596,9 +1596,9 @@ namespace Assets.Scripts.Component.Page
                     }
                 }
             }
-            if (RoundyEle_COLUMN.Count < 10)
+            if (RoundyEle_COLUMN.Count < GameConfig.COLUMN)
             {
-                for (int colNew = 0; colNew < 10; colNew++)
+                for (int colNew = 0; colNew < GameConfig.COLUMN; colNew++)
                 {
                     if (RoundyEle_COLUMN.Count > 0)
                     {
@@ -1655,7 +1655,7 @@ namespace Assets.Scripts.Component.Page
             {
                 return;
             }
-            int tarUndoCost = Convert.ToInt32(10 * Math.Pow(2, GameData.Instance.undoTimes));
+            int tarUndoCost = Convert.ToInt32(GameConfig.COIN_UNDO * Math.Pow(2, GameData.Instance.undoTimes));
             if (PlayerData.Instance.Coins < tarUndoCost)
             {
                 NeedMoreCoinPop.Instance.CancelAction = null;
@@ -1694,9 +1694,9 @@ namespace Assets.Scripts.Component.Page
             }
 
             // Resove jewels trace.
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < GameConfig.ROW; i++)
             {
-                for (int j = 0; j < 10; j++)
+                for (int j = 0; j < GameConfig.COLUMN; j++)
                 {
                     List<Vector3> traceStep = GameData.Instance.jewSteps[i][j];
                     if (Convert.ToInt32(traceStep[traceStep.Count - 1].z) == nowStep)
@@ -1733,16 +1733,16 @@ namespace Assets.Scripts.Component.Page
         }
         void jewels_Refresh()
         {
-            for (int row3 = 0; row3 < 10; row3++)
+            for (int row3 = 0; row3 < GameConfig.ROW; row3++)
             {
-                for (int col3 = 0; col3 < 10; col3++)
+                for (int col3 = 0; col3 < GameConfig.COLUMN; col3++)
                 {
                     jewels_[row3, col3] = null;
                 }
             }
-            for (int row4 = 0; row4 < 10; row4++)
+            for (int row4 = 0; row4 < GameConfig.ROW; row4++)
             {
-                for (int col4 = 0; col4 < 10; col4++)
+                for (int col4 = 0; col4 < GameConfig.COLUMN; col4++)
                 {
                     RoundyEle jewel = jewels_Intial[row4, col4];
                     if (jewel.Row != -1 && jewel.Col != -1)
@@ -1954,9 +1954,9 @@ namespace Assets.Scripts.Component.Page
                 levelOverLeftCount = 0;
                 isLevelOver = true;
                 isLevelOverComplete = false;
-                for (int row = 0; row < 10; row++)
+                for (int row = 0; row < GameConfig.ROW; row++)
                 {
-                    for (int col = 0; col < 10; col++)
+                    for (int col = 0; col < GameConfig.COLUMN; col++)
                     {
                         if (jewels_[row, col] != null && !jewels_[row, col].IsDisappear)
                         {
@@ -1965,7 +1965,7 @@ namespace Assets.Scripts.Component.Page
                         }
                     }
                 }
-                getScoreLeftBonusEle.Bonus = 2000 - levelOverLeftCount * levelOverLeftCount * 20;
+                getScoreLeftBonusEle.Bonus = GameConfig.SCORE_BONUS - levelOverLeftCount * levelOverLeftCount * 20;
                 if (getScoreLeftBonusEle.Bonus < 0)
                 {
                     getScoreLeftBonusEle.Bonus = 0;
@@ -2025,9 +2025,9 @@ namespace Assets.Scripts.Component.Page
             effectDelay = 0.1f;
             isTonadoItemClear = true;
             RoundyEle r = null;
-            for (int row = 0; row < 10; row++)
+            for (int row = 0; row < GameConfig.ROW; row++)
             {
-                for (int col = 0; col < 10; col++)
+                for (int col = 0; col < GameConfig.COLUMN; col++)
                 {
                     if (jewels_[row, col] != null && !jewels_[row, col].IsDisappear && !jewels_[row, col].IsTonado)
                     {
@@ -2082,7 +2082,7 @@ namespace Assets.Scripts.Component.Page
             {
                 return;
             }
-            int tarUndoCost = Convert.ToInt32(100 * Math.Pow(2, GameData.Instance.undoTimesSave));
+            int tarUndoCost = Convert.ToInt32(GameConfig.COIN_SAVEME * Math.Pow(2, GameData.Instance.undoTimesSave));
             isSaveMeShow = true;
             SaveMePop.Instance.Cost = tarUndoCost;
             SaveMePop.Instance.CancelAction = UnSaveAction;
@@ -2099,7 +2099,7 @@ namespace Assets.Scripts.Component.Page
         void SaveAction()
         {
             this.enabled = true;
-            int tarUndoCost = Convert.ToInt32(100 * Math.Pow(2, GameData.Instance.undoTimesSave));
+            int tarUndoCost = Convert.ToInt32(GameConfig.COIN_SAVEME * Math.Pow(2, GameData.Instance.undoTimesSave));
             PlayerData.Instance.Coins -= tarUndoCost;
             curCoinEle.tarNumber = PlayerData.Instance.Coins;
             GameData.Instance.undoTimesSave++;

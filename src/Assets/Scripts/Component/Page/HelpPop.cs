@@ -149,7 +149,7 @@ namespace Assets.Scripts.Component.Page
 
             var subject = string.Format("AERoundyPop.{0}.support:{1}-{2}-{3}",
                  SystemInfo.operatingSystem.Replace(" ", "."),  //操作系统
-                    SystemInfo.deviceUniqueIdentifier.Replace(" ", "."), string.Empty, "1.0.1");
+                    SystemInfo.deviceUniqueIdentifier.Replace(" ", "."), string.Empty, GameConfig.Version);
             Application.OpenURL(string.Format("mailto:support@mail.example?subject={0}&body={1}", subject, (string.Empty)));
         }
 

@@ -327,7 +327,7 @@ namespace Assets.Scripts.Component.Page
                         SystemInfo.operatingSystem.Replace(" ", "."),
                         SystemInfo.deviceUniqueIdentifier.Replace(" ", "."),
                         string.Empty,
-                        "1.0.1");
+                        GameConfig.Version);
 
             Application.OpenURL(string.Format("mailto:support@games-studio.example?subject={0}&body={1}",
                         emailSubject,

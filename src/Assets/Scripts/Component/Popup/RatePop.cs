@@ -137,7 +137,7 @@ namespace Assets.Scripts.Component.Popup
 		//RateMail
 		private void OnRateMailRelease(GameObject go)
 		{
-            string appInfo = string.Format("{0}.{1}.support:{2}-{3}-{4}", "RoundyPop", SystemInfo.operatingSystem.Replace(" ", "."), SystemInfo.deviceUniqueIdentifier.Replace(" ", "."), string.Empty, "1.0.1");
+            string appInfo = string.Format("{0}.{1}.support:{2}-{3}-{4}", "RoundyPop", SystemInfo.operatingSystem.Replace(" ", "."), SystemInfo.deviceUniqueIdentifier.Replace(" ", "."), string.Empty, GameConfig.Version);
             string content = string.Empty;
             Application.OpenURL("mailto:support@mail.example?subject=" + appInfo + "&body=" + content);
 
