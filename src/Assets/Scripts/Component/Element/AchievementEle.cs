@@ -129,127 +129,127 @@ namespace Assets.Scripts.Component.Element
             icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "achievement" + AchievementIndex, false);
             switch (AchievementIndex)
             {
-                case 1: CoinReward = 5;
+                case AchievementData.PASS_STAGE_1: CoinReward = 5;
                     nameLabel.text = "Rookie Start";
                     desLabel.text = "Pass the Level 1";
                     break;
-                case 2: CoinReward = 20;
+                case AchievementData.PASS_STAGE_10: CoinReward = 20;
                     nameLabel.text = "Noob Growing";
                     desLabel.text = "Pass the Level 10";
                     break;
-                case 3: CoinReward = 30;
+                case AchievementData.PASS_STAGE_30: CoinReward = 30;
                     nameLabel.text = "Hero Growling";
                     desLabel.text = "Pass the Level 30";
                     break;
-                case 4: CoinReward = 50;
+                case AchievementData.PASS_STAGE_50: CoinReward = 50;
                     nameLabel.text = "Welcome Back";
                     desLabel.text = "Save the purple Roundy";
                     break;
-                case 5: CoinReward = 60;
+                case AchievementData.PASS_STAGE_60: CoinReward = 60;
                     nameLabel.text = "Reach the halo";
                     desLabel.text = "Pass the Level 60";
                     break;
-                case 6: CoinReward = 80;
+                case AchievementData.PASS_STAGE_80: CoinReward = 80;
                     nameLabel.text = "Brave Hero";
                     desLabel.text = "Pass the Level 80";
                     break;
-                case 7: CoinReward = 100;
+                case AchievementData.PASS_STAGE_100: CoinReward = 100;
                     nameLabel.text = "Happy Reunion";
                     desLabel.text = "Save the white Roundy";
                     break;
-                case 8: CoinReward = 100;
+                case AchievementData.Excellent_500: CoinReward = 100;
                     nameLabel.text = "Excellent";
                     desLabel.text = "Get Excellent 500 times";
                     break;
-                case 9: CoinReward = 100;
+                case AchievementData.Perfect_100: CoinReward = 100;
                     nameLabel.text = "Perfect";
                     desLabel.text = "Get Perfect 100 times";
                     break;
-                case 10: CoinReward = 100;
+                case AchievementData.Impossible_50: CoinReward = 100;
                     nameLabel.text = "Impossible";
                     desLabel.text = "Get Impossible 50 times";
                     break;
-                case 11:
+                case AchievementData.OhMyGod_10:
                     CoinReward = 50;
                     nameLabel.text = "Oh My God!";
                     desLabel.text = "Get Oh My God! 10 times";
                     break;
-                case 12: CoinReward = 500;
+                case AchievementData.OhMyGod_200: CoinReward = 500;
                     nameLabel.text = "Unbelievable Miracle";
                     desLabel.text = "Get Oh My God! 200 times";
                     break;
-                case 13:
+                case AchievementData.CLEAR_ALL_1:
                     CoinReward = 20;
                     nameLabel.text = "Sweeper";
                     desLabel.text = "Get total clear once";
                     break;
-                case 14: CoinReward = 50;
+                case AchievementData.CLEAR_ALL_500: CoinReward = 50;
                     nameLabel.text = "Professional Sweeper";
                     desLabel.text = "Get total clear 500 times";
                     break;
-                case 15: CoinReward = 100;
+                case AchievementData.CLEAR_ALL_1000: CoinReward = 100;
                     nameLabel.text = "Super Sweeper";
                     desLabel.text = "Get total clear 1000 times";
                     break;
-                case 16:
+                case AchievementData.UNDO_1:
                     CoinReward = 5;
                     nameLabel.text = "I Regret it!";
                     desLabel.text = "Use an Undo";
                     break;
-                case 17: CoinReward = 50;
+                case AchievementData.UNDO_100: CoinReward = 50;
                     nameLabel.text = "Play Fast And Loose";
                     desLabel.text = "Use Undo 100 times";
                     break;
-                case 18:
+                case AchievementData.COST_1:
                     CoinReward = 50;
                     nameLabel.text = "More Coins!";
                     desLabel.text = "Buy coins once";
                     break;
-                case 19:
+                case AchievementData.SAVEME_1:
                     CoinReward = 20;
                     nameLabel.text = "SAVE ME!";
                     desLabel.text = "Use Save Me once";
                     break;
-                case 20: CoinReward = 100;
+                case AchievementData.SAVEME_100: CoinReward = 100;
                     nameLabel.text = "Save Me Specialist";
                     desLabel.text = "Use Save Me 100 times";
                     break;
-                case 21:
+                case AchievementData.LEFT_1:
                     CoinReward = 10;
                     nameLabel.text = "Just a Bit More";
                     desLabel.text = "1 block left when level up";
                     break;
-                case 22:
+                case AchievementData.PASS_IN_ONE_MINUTE:
                     CoinReward = 20;
                     nameLabel.text = "Quick Action";
                     desLabel.text = "Level up in 30 seconds";
                     break;
-                case 23:
+                case AchievementData.PASS_IN_HALF_MINUTE:
                     CoinReward = 50;
                     nameLabel.text = "Lightning Action";
                     desLabel.text = "Level up in 10 seconds";
                     break;
-                case 24:
+                case AchievementData.HAVE_10000_COIN:
                     CoinReward = 10;
                     nameLabel.text = "Zillionaire";
                     desLabel.text = "Get 10000 coins in total";
                     break;
-                case 25:
+                case AchievementData.COMPLETE_100:
                     CoinReward = 20;
                     nameLabel.text = "Battle-scarred";
                     desLabel.text = "Complete 100 games";
                     break;
-                case 26: CoinReward = 50;
+                case AchievementData.COST_TIME_36000: CoinReward = 50;
                     nameLabel.text = "Faithful Player";
                     desLabel.text = "Game time accumulated 10 hours";
                     coinGo.transform.localPosition = new Vector3(coinGo.transform.localPosition.x, -27f, 0);
                     break;
-                case 27: CoinReward = 100;
+                case AchievementData.COST_TIME_180000: CoinReward = 100;
                     nameLabel.text = "Super Player";
                     desLabel.text = "Game time accumulated 50 hours";
                     coinGo.transform.localPosition = new Vector3(coinGo.transform.localPosition.x, -27f, 0);
                     break;
-                case 28: CoinReward = 50;
+                case AchievementData.LEVEL_TOP_10: CoinReward = 50;
                     nameLabel.text = "Top 10";
                     desLabel.text = "Ranked the top 10 in leaderboard history";
                     coinGo.transform.localPosition = new Vector3(coinGo.transform.localPosition.x, -27f, 0);
@@ -270,7 +270,7 @@ namespace Assets.Scripts.Component.Element
             icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "achievement" + AchievementIndex, false);
             switch (AchievementIndex)
             {
-                case 1:
+                case AchievementData.PASS_STAGE_1:
                     if (!AchievementData.Instance.achi_pass_stage_1)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -286,7 +286,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 2:
+                case AchievementData.PASS_STAGE_10:
                     if (!AchievementData.Instance.achi_pass_stage_10)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -302,7 +302,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 3:
+                case AchievementData.PASS_STAGE_30:
                     if (!AchievementData.Instance.achi_pass_stage_30)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -318,7 +318,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 4:
+                case AchievementData.PASS_STAGE_50:
                     if (!AchievementData.Instance.achi_pass_stage_50)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -334,7 +334,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 5:
+                case AchievementData.PASS_STAGE_60:
                     if (!AchievementData.Instance.achi_pass_stage_60)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -350,7 +350,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 6:
+                case AchievementData.PASS_STAGE_80:
                      if (!AchievementData.Instance.achi_pass_stage_80)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -366,7 +366,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 7:
+                case AchievementData.PASS_STAGE_100:
                     if (!AchievementData.Instance.achi_pass_stage_100)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -383,7 +383,7 @@ namespace Assets.Scripts.Component.Element
                     }
 
                     break;
-                case 8:
+                case AchievementData.Excellent_500:
                     if (!AchievementData.Instance.achi_excellent_500)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -399,7 +399,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 9:
+                case AchievementData.Perfect_100:
                     if (!AchievementData.Instance.achi_perfect_100)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -415,7 +415,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 10:
+                case AchievementData.Impossible_50:
                     if (!AchievementData.Instance.achi_impossible_50)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -431,7 +431,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 11:
+                case AchievementData.OhMyGod_10:
                     if (!AchievementData.Instance.achi_ohmygod_10)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -447,7 +447,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 12:
+                case AchievementData.OhMyGod_200:
                     if (!AchievementData.Instance.achi_ohmygod_200)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -463,7 +463,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 13:
+                case AchievementData.CLEAR_ALL_1:
                     if (!AchievementData.Instance.achi_clear_all_1)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -479,7 +479,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 14:
+                case AchievementData.CLEAR_ALL_500:
                     if (!AchievementData.Instance.achi_clear_all_500)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -495,7 +495,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 15:
+                case AchievementData.CLEAR_ALL_1000:
                     if (!AchievementData.Instance.achi_clear_all_1000)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -511,7 +511,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 16:
+                case AchievementData.UNDO_1:
                     if (!AchievementData.Instance.achi_undo_1)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -527,7 +527,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 17:
+                case AchievementData.UNDO_100:
                     if (!AchievementData.Instance.achi_undo_100)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -543,7 +543,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 18:
+                case AchievementData.COST_1:
                     if (!AchievementData.Instance.achi_cost_1)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -559,7 +559,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 19:
+                case AchievementData.SAVEME_1:
                     if (!AchievementData.Instance.achi_saveme_1)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -575,7 +575,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 20:
+                case AchievementData.SAVEME_100:
                     if (!AchievementData.Instance.achi_saveme_100)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -591,7 +591,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 21:
+                case AchievementData.LEFT_1:
                     if (!AchievementData.Instance.achi_left_1)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -607,7 +607,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 22:
+                case AchievementData.PASS_IN_ONE_MINUTE:
                     if (!AchievementData.Instance.achi_pass_in_one_minute)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -623,7 +623,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 23:
+                case AchievementData.PASS_IN_HALF_MINUTE:
                     if (!AchievementData.Instance.achi_pass_in_half_minute)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -639,7 +639,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 24:
+                case AchievementData.HAVE_10000_COIN:
                     if (!AchievementData.Instance.achi_have_10000_coin)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -655,7 +655,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 25:
+                case AchievementData.COMPLETE_100:
                     if (!AchievementData.Instance.achi_complete_100)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -671,7 +671,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 26:
+                case AchievementData.COST_TIME_36000:
                     if (!AchievementData.Instance.achi_cost_time_36000)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -687,7 +687,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 27:
+                case AchievementData.COST_TIME_180000:
                     if (!AchievementData.Instance.achi_cost_time_180000)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);
@@ -703,7 +703,7 @@ namespace Assets.Scripts.Component.Element
                         completeLabel.gameObject.SetActive(true);
                     }
                     break;
-                case 28:
+                case AchievementData.LEVEL_TOP_10:
                     if (!AchievementData.Instance.achi_level_top_10)
                     {
                         icon2DSprite.sprite2D = Res.SpriteGet("AchievementList", "unknow", false);

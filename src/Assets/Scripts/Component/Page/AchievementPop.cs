@@ -116,142 +116,142 @@ namespace Assets.Scripts.Component.Page
             this.rotate2DSprite.gameObject.SetActive(true);
             switch (AchievementData.Instance.achievementType)
             {
-                case 1:
+                case AchievementData.PASS_STAGE_1:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement1");
                     this.titleLabel.text = "Rookie Start";
                     this.contentLabel.text = "Pass the Level 1";
                     break;
-                case 2:
+                case AchievementData.PASS_STAGE_10:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement2");
                     this.titleLabel.text = "Noob Growing";
                     this.contentLabel.text = "Pass the Level 10";
                     break;
-                case 3:
+                case AchievementData.PASS_STAGE_30:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement3");
                     this.titleLabel.text = "Hero Growling";
                     this.contentLabel.text = "Pass the Level 30";
                     break;
-                case 4:
+                case AchievementData.PASS_STAGE_50:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement4");
                     this.titleLabel.text = "Welcome Back";
                     this.contentLabel.text = "Save the purple Roundy";
                     break;
-                case 5:
+                case AchievementData.PASS_STAGE_60:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement5");
                     this.titleLabel.text = "Reach the halo";
                     this.contentLabel.text = "Pass the Level 60";
                     break;
-                case 6:
+                case AchievementData.PASS_STAGE_80:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement6");
                     this.titleLabel.text = "Brave Hero";
                     this.contentLabel.text = "Pass the Level 80";
                     break;
-                case 7:
+                case AchievementData.PASS_STAGE_100:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement7");
                     this.titleLabel.text = "Happy Reunion";
                     this.contentLabel.text = "Save the white Roundy";
                     break;
-                case 8:
+                case AchievementData.Excellent_500:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement8");
                     this.titleLabel.text = "Excellent";
                     this.contentLabel.text = "Get Excellent\r\n500 times";
                     break;
-                case 9:
+                case AchievementData.Perfect_100:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement9");
                     this.titleLabel.text = "Perfect";
                     this.contentLabel.text = "Get Perfect\r\n100 times";
                     break;
-                case 10:
+                case AchievementData.Impossible_50:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement10");
                     this.titleLabel.text = "Impossible";
                     this.contentLabel.text = "Get Impossible\r\n50 times";
                     break;
-                case 11:
+                case AchievementData.OhMyGod_10:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement11");
                     this.titleLabel.text = "Oh My God!";
                     this.contentLabel.text = "Get Oh My God!\r\n10 times";
                     break;
-                case 12:
+                case AchievementData.OhMyGod_200:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement12");
                     this.titleLabel.text = "Unbelievable";
                     this.contentLabel.text = "Get Oh My God!\r\n200 times";
                     break;
-                case 13:
+                case AchievementData.CLEAR_ALL_1:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement13");
                     this.titleLabel.text = "Sweeper";
                     this.contentLabel.text = "Get total clear once";
                     break;
-                case 14:
+                case AchievementData.CLEAR_ALL_500:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement14");
                     this.titleLabel.text = "Professional\r\nSweeper";
                     this.contentLabel.text = "Get total clear 500 times";
                     break;
-                case 15:
+                case AchievementData.CLEAR_ALL_1000:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement15");
                     this.titleLabel.text = "Super Sweeper";
                     this.contentLabel.text = "Get total clear\r\n1000 times";
                     break;
-                case 16:
+                case AchievementData.UNDO_1:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement16");
                     this.titleLabel.text = "I Regret it!";
                     this.contentLabel.text = "Use an Undo";
                     break;
-                case 17:
+                case AchievementData.UNDO_100:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement17");
                     this.titleLabel.text = "Play Fast\r\nAnd Loose";
                     this.contentLabel.text = "Use Undo 100 times";
                     break;
-                case 18:
+                case AchievementData.COST_1:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement18");
                     this.titleLabel.text = "More Coins!";
                     this.contentLabel.text = "Buy coins once";
                     break;
-                case 19:
+                case AchievementData.SAVEME_1:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement19");
                     this.titleLabel.text = "SAVE ME!";
                     this.contentLabel.text = "Use Save Me once";
                     break;
-                case 20:
+                case AchievementData.SAVEME_100:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement20");
                     this.titleLabel.text = "Save Me\r\nSpecialist";
                     this.contentLabel.text = "Use Save Me 100 times";
                     break;
-                case 21:
+                case AchievementData.LEFT_1:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement21");
                     this.titleLabel.text = "Just a Bit More";
                     this.contentLabel.text = "1 block left when\r\nlevel up";
                     break;
-                case 22:
+                case AchievementData.PASS_IN_ONE_MINUTE:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement22");
                     this.titleLabel.text = "Quick Action";
                     this.contentLabel.text = "Level up within\r\n30 seconds";
                     break;
-                case 23:
+                case AchievementData.PASS_IN_HALF_MINUTE:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement23");
                     this.titleLabel.text = "Lightning\r\nAction";
                     this.contentLabel.text = "Level up within10 seconds";
                     break;
-                case 24:
+                case AchievementData.HAVE_10000_COIN:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement24");
                     this.titleLabel.text = "Zillionaire";
                     this.contentLabel.text = "Get 10000 coins\r\nin total";
                     break;
-                case 25:
+                case AchievementData.COMPLETE_100:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement25");
                     this.titleLabel.text = "Battle-scarred";
                     this.contentLabel.text = "Complete 100 games";
                     break;
-                case 26:
+                case AchievementData.COST_TIME_36000:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement26");
                     this.titleLabel.text = "Faithful Player";
                     this.contentLabel.text = "Game time accumulated\r\n10 hours";
                     break;
-                case 27:
+                case AchievementData.COST_TIME_180000:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement27");
                     this.titleLabel.text = "Super Player";
                     this.contentLabel.text = "Game time accumulated\r\n50 hours";
                     break;
-                case 28:
+                case AchievementData.LEVEL_TOP_10:
                     this.icon2DSprite.sprite2D = Res.SpriteGet("Achievement", "achievement28");
                     this.titleLabel.text = "Top 10";
                     this.contentLabel.text = "Ranked the top 10\r\nin leaderboard";

@@ -1861,7 +1861,7 @@ namespace Assets.Scripts.Component.Page
             if (!AchievementData.Instance.achi_excellent_500 && AchievementData.Instance.excellentTimesAll >= 500)
             {
                 AchievementData.Instance.achi_excellent_500 = true;
-                AchievementData.Instance.achievementType = 8;
+                AchievementData.Instance.achievementType = AchievementData.Excellent_500;
 
                 this.enabled = false;
                 AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -1870,7 +1870,7 @@ namespace Assets.Scripts.Component.Page
             else if (!AchievementData.Instance.achi_perfect_100 && AchievementData.Instance.perfectTimesAll >= 100)
             {
                 AchievementData.Instance.achi_perfect_100 = true;
-                AchievementData.Instance.achievementType = 9;
+                AchievementData.Instance.achievementType = AchievementData.Perfect_100;
 
                 this.enabled = false;
                 AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -1879,7 +1879,7 @@ namespace Assets.Scripts.Component.Page
             else if (!AchievementData.Instance.achi_impossible_50 && AchievementData.Instance.impossibleTimesAll >= 50)
             {
                 AchievementData.Instance.achi_impossible_50 = true;
-                AchievementData.Instance.achievementType = 10;
+                AchievementData.Instance.achievementType = AchievementData.Impossible_50;
 
                 this.enabled = false;
                 AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -1888,7 +1888,7 @@ namespace Assets.Scripts.Component.Page
             else if (!AchievementData.Instance.achi_ohmygod_10 && AchievementData.Instance.ohMyGodTimesAll >= 10)
             {
                 AchievementData.Instance.achi_ohmygod_10 = true;
-                AchievementData.Instance.achievementType = 11;
+                AchievementData.Instance.achievementType = AchievementData.OhMyGod_10;
 
                 this.enabled = false;
                 AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -1897,7 +1897,7 @@ namespace Assets.Scripts.Component.Page
             else if (!AchievementData.Instance.achi_ohmygod_200 && AchievementData.Instance.ohMyGodTimesAll >= 200)
             {
                 AchievementData.Instance.achi_ohmygod_200 = true;
-                AchievementData.Instance.achievementType = 12;
+                AchievementData.Instance.achievementType = AchievementData.OhMyGod_200;
 
                 this.enabled = false;
                 AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -1992,7 +1992,7 @@ namespace Assets.Scripts.Component.Page
                     if (GameData.Instance.targetClearedTime <= 30 && !AchievementData.Instance.achi_pass_in_one_minute)
                     {
                         AchievementData.Instance.achi_pass_in_one_minute = true;
-                        AchievementData.Instance.achievementType = 22;
+                        AchievementData.Instance.achievementType = AchievementData.PASS_IN_ONE_MINUTE;
 
                         this.enabled = false;
                         AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -2001,7 +2001,7 @@ namespace Assets.Scripts.Component.Page
                     else if (GameData.Instance.targetClearedTime <= 10 && !AchievementData.Instance.achi_pass_in_half_minute)
                     {
                         AchievementData.Instance.achi_pass_in_half_minute = true;
-                        AchievementData.Instance.achievementType = 23;
+                        AchievementData.Instance.achievementType = AchievementData.PASS_IN_HALF_MINUTE;
 
                         this.enabled = false;
                         AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -2191,7 +2191,7 @@ namespace Assets.Scripts.Component.Page
                     if (!AchievementData.Instance.achi_undo_1 && AchievementData.Instance.undoTimesAll >= 1)
                     {
                         AchievementData.Instance.achi_undo_1 = true;
-                        AchievementData.Instance.achievementType = 16;
+                        AchievementData.Instance.achievementType = AchievementData.UNDO_1;
 
                         this.enabled = false;
                         AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -2201,7 +2201,7 @@ namespace Assets.Scripts.Component.Page
                     else if (!AchievementData.Instance.achi_undo_100 && AchievementData.Instance.undoTimesAll >= 100)
                     {
                         AchievementData.Instance.achi_undo_100 = true;
-                        AchievementData.Instance.achievementType = 17;
+                        AchievementData.Instance.achievementType = AchievementData.UNDO_100;
 
                         this.enabled = false;
                         AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -2213,7 +2213,7 @@ namespace Assets.Scripts.Component.Page
                 if (!AchievementData.Instance.achi_saveme_1 && AchievementData.Instance.undoTimesSaveAll >= 1)
                 {
                     AchievementData.Instance.achi_saveme_1 = true;
-                    AchievementData.Instance.achievementType = 19;
+                    AchievementData.Instance.achievementType = AchievementData.SAVEME_1;
 
                     this.enabled = false;
                     AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -2223,7 +2223,7 @@ namespace Assets.Scripts.Component.Page
                 else if (!AchievementData.Instance.achi_saveme_100 && AchievementData.Instance.undoTimesSaveAll >= 100)
                 {
                     AchievementData.Instance.achi_saveme_100 = true;
-                    AchievementData.Instance.achievementType = 20;
+                    AchievementData.Instance.achievementType = AchievementData.SAVEME_100;
 
                     this.enabled = false;
                     AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -2234,7 +2234,7 @@ namespace Assets.Scripts.Component.Page
                 if (!AchievementData.Instance.achi_have_10000_coin && AchievementData.Instance.coinGetAll >= 10000)
                 {
                     AchievementData.Instance.achi_have_10000_coin = true;
-                    AchievementData.Instance.achievementType = 24;
+                    AchievementData.Instance.achievementType = AchievementData.HAVE_10000_COIN;
 
                     this.enabled = false;
                     AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -2245,7 +2245,7 @@ namespace Assets.Scripts.Component.Page
                 if (!AchievementData.Instance.achi_cost_time_36000 && AchievementData.Instance.gameTimeAll >= 36000)
                 {
                     AchievementData.Instance.achi_cost_time_36000 = true;
-                    AchievementData.Instance.achievementType = 26;
+                    AchievementData.Instance.achievementType = AchievementData.COST_TIME_36000;
 
                     this.enabled = false;
                     AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -2255,7 +2255,7 @@ namespace Assets.Scripts.Component.Page
                 else if (!AchievementData.Instance.achi_cost_time_180000 && AchievementData.Instance.gameTimeAll >= 180000)
                 {
                     AchievementData.Instance.achi_cost_time_180000 = true;
-                    AchievementData.Instance.achievementType = 27;
+                    AchievementData.Instance.achievementType = AchievementData.COST_TIME_180000;
 
                     this.enabled = false;
                     AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -2293,7 +2293,7 @@ namespace Assets.Scripts.Component.Page
                                 if (!AchievementData.Instance.achi_pass_stage_1)
                                 {
                                     AchievementData.Instance.achi_pass_stage_1 = true;
-                                    AchievementData.Instance.achievementType = 1;
+                                    AchievementData.Instance.achievementType = AchievementData.PASS_STAGE_1;
 
                                     this.enabled = false;
                                     AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -2306,7 +2306,7 @@ namespace Assets.Scripts.Component.Page
                                 if (!AchievementData.Instance.achi_pass_stage_10)
                                 {
                                     AchievementData.Instance.achi_pass_stage_10 = true;
-                                    AchievementData.Instance.achievementType = 2;
+                                    AchievementData.Instance.achievementType = AchievementData.PASS_STAGE_10;
 
                                     this.enabled = false;
                                     AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -2319,7 +2319,7 @@ namespace Assets.Scripts.Component.Page
                                 if (!AchievementData.Instance.achi_pass_stage_30)
                                 {
                                     AchievementData.Instance.achi_pass_stage_30 = true;
-                                    AchievementData.Instance.achievementType = 3;
+                                    AchievementData.Instance.achievementType = AchievementData.PASS_STAGE_30;
 
                                     this.enabled = false;
                                     AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -2332,7 +2332,7 @@ namespace Assets.Scripts.Component.Page
                                 if (!AchievementData.Instance.achi_pass_stage_50)
                                 {
                                     AchievementData.Instance.achi_pass_stage_50 = true;
-                                    AchievementData.Instance.achievementType = 4;
+                                    AchievementData.Instance.achievementType = AchievementData.PASS_STAGE_50;
 
                                     this.enabled = false;
                                     AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -2345,7 +2345,7 @@ namespace Assets.Scripts.Component.Page
                                 if (!AchievementData.Instance.achi_pass_stage_60)
                                 {
                                     AchievementData.Instance.achi_pass_stage_60 = true;
-                                    AchievementData.Instance.achievementType = 5;
+                                    AchievementData.Instance.achievementType = AchievementData.PASS_STAGE_60;
 
                                     this.enabled = false;
                                     AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -2358,7 +2358,7 @@ namespace Assets.Scripts.Component.Page
                                 if (!AchievementData.Instance.achi_pass_stage_80)
                                 {
                                     AchievementData.Instance.achi_pass_stage_80 = true;
-                                    AchievementData.Instance.achievementType = 6;
+                                    AchievementData.Instance.achievementType = AchievementData.PASS_STAGE_80;
 
                                     this.enabled = false;
                                     AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -2371,7 +2371,7 @@ namespace Assets.Scripts.Component.Page
                                 if (!AchievementData.Instance.achi_pass_stage_100)
                                 {
                                     AchievementData.Instance.achi_pass_stage_100 = true;
-                                    AchievementData.Instance.achievementType = 7;
+                                    AchievementData.Instance.achievementType = AchievementData.PASS_STAGE_100;
 
                                     this.enabled = false;
                                     AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -2383,7 +2383,7 @@ namespace Assets.Scripts.Component.Page
                             if (!AchievementData.Instance.achi_clear_all_1 && AchievementData.Instance.clearAllTimesAll >= 1)
                             {
                                 AchievementData.Instance.achi_clear_all_1 = true;
-                                AchievementData.Instance.achievementType = 13;
+                                AchievementData.Instance.achievementType = AchievementData.CLEAR_ALL_1;
 
                                 this.enabled = false;
                                 AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -2393,7 +2393,7 @@ namespace Assets.Scripts.Component.Page
                             else if (!AchievementData.Instance.achi_clear_all_500 && AchievementData.Instance.clearAllTimesAll >= 500)
                             {
                                 AchievementData.Instance.achi_clear_all_500 = true;
-                                AchievementData.Instance.achievementType = 14;
+                                AchievementData.Instance.achievementType = AchievementData.CLEAR_ALL_500;
 
                                 this.enabled = false;
                                 AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -2403,7 +2403,7 @@ namespace Assets.Scripts.Component.Page
                             else if (!AchievementData.Instance.achi_clear_all_1000 && AchievementData.Instance.clearAllTimesAll >= 1000)
                             {
                                 AchievementData.Instance.achi_clear_all_1000 = true;
-                                AchievementData.Instance.achievementType = 15;
+                                AchievementData.Instance.achievementType = AchievementData.CLEAR_ALL_1000;
 
                                 this.enabled = false;
                                 AchievementPop.Instance.CompleteAction = AchievementComplete;
@@ -2413,7 +2413,7 @@ namespace Assets.Scripts.Component.Page
                             else if (levelOverLeftCount == 1 && !AchievementData.Instance.achi_left_1)
                             {
                                 AchievementData.Instance.achi_left_1 = true;
-                                AchievementData.Instance.achievementType = 21;
+                                AchievementData.Instance.achievementType = AchievementData.LEFT_1;
 
                                 this.enabled = false;
                                 AchievementPop.Instance.CompleteAction = AchievementComplete;

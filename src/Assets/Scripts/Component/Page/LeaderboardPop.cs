@@ -384,7 +384,7 @@ namespace Assets.Scripts.Component.Page
             if (!AchievementData.Instance.achi_level_top_10 && isInTen)
             {
                 AchievementData.Instance.achi_level_top_10 = true;
-                AchievementData.Instance.achievementType = 28;
+                AchievementData.Instance.achievementType = AchievementData.LEVEL_TOP_10;
 
                 AchievementPop.Instance.CompleteAction = null;
                 AchievementPop.Instance.Show(false);

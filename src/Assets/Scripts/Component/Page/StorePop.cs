@@ -226,7 +226,7 @@ namespace Assets.Scripts.Component.Page
             {
                 AchievementData.Instance.achi_cost_1 = true;
                 
-                AchievementData.Instance.achievementType = 18;
+                AchievementData.Instance.achievementType = AchievementData.COST_1;
                 AchievementPop.Instance.CompleteAction = null;
                 AchievementPop.Instance.Show(false);
             }

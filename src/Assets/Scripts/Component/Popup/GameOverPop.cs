@@ -293,7 +293,7 @@ namespace Assets.Scripts.Component.Popup
 			if(!AchievementData.Instance.achi_complete_100 && AchievementData.Instance.gameOverAll >= 100)
 			{
 				AchievementData.Instance.achi_complete_100 = true;
-				AchievementData.Instance.achievementType = 25; //成就类型，图片对应
+				AchievementData.Instance.achievementType = AchievementData.COMPLETE_100; //成就类型，图片对应
 				AchievementPop.Instance.CompleteAction = null;
 				AchievementPop.Instance.Show(false);
 			}
