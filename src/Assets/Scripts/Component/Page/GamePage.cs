@@ -2153,7 +2153,7 @@ namespace Assets.Scripts.Component.Page
             {
                 if (GameRoot.Instance != null)
                 {
-                    if (GameRoot.Instance.CurLayer == "UI")
+                    if (GameRoot.Instance.CurLayer == GameRoot.UI)
                     {
                         OnPauseRelease(null);
                     }

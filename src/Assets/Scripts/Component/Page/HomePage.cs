@@ -437,7 +437,7 @@ namespace Assets.Scripts.Component.Page
 
         private void OnBackRelease(GameObject go)
         {
-            if ((GameRoot.Instance != null) && (GameRoot.Instance.CurLayer == LayerType.UI.ToString()))
+            if ((GameRoot.Instance != null) && (GameRoot.Instance.CurLayer == LayerType.UI))
             {
                 QuitPop.Instance.Show(true);
             }
@@ -449,7 +449,7 @@ namespace Assets.Scripts.Component.Page
         {
             base.Update();
             FacebookRefresh();
-            if (Input.GetKeyDown(KeyCode.Escape) && (GameRoot.Instance != null) && (GameRoot.Instance.CurLayer == LayerType.UI.ToString()))
+            if (Input.GetKeyDown(KeyCode.Escape) && (GameRoot.Instance != null) && (GameRoot.Instance.CurLayer == LayerType.UI))
             {
                 QuitPop.Instance.Show(true);
             }

@@ -92,7 +92,7 @@ namespace Assets.Scripts.Component.Popup
 
             this.gameObject.SetActive(true);
 
-            GameRoot.Instance.CurLayer = "POP";
+            GameRoot.Instance.CurLayer = GameRoot.POP;
             GameRoot.Instance.CurPop = this;
             DoCloseDelegate = null;
         }
@@ -113,12 +113,12 @@ namespace Assets.Scripts.Component.Popup
 
             if (PopList.Count > 0)
             {
-                GameRoot.Instance.CurLayer = "POP";
+                GameRoot.Instance.CurLayer = GameRoot.POP;
                 GameRoot.Instance.CurPop = PopList[PopList.Count - 1];
             }
             else
             {
-                GameRoot.Instance.CurLayer = "UI";
+                GameRoot.Instance.CurLayer = GameRoot.UI;
                 GameRoot.Instance.CurPop = null;
             }
         }
