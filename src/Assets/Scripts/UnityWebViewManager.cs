@@ -29,13 +29,13 @@ public class UnityWebViewManager : MonoBehaviour
             true);
         webViewObject.SetMargins(20, 50, 20, 50);
 
-        float srcorWHRate = (Screen.height - AdHeight) / (float)Screen.width;
+        float screenRate = (Screen.height - AdHeight) / (float)Screen.width;
         float imgWidth = 602, imgHeight = 957;
         float viewWidth = imgWidth, viewHeight = imgHeight;
         float viewRate = imgHeight / imgWidth;
         float left = 0, right = 0, top = 0, bottom = 0;
 
-        if (srcorWHRate > viewRate) {//高的屏幕
+        if (screenRate > viewRate) {//高的屏幕
             viewWidth = Screen.width * 0.9f;
             viewHeight = viewWidth * viewRate;
             left = (Screen.width - viewWidth) * 0.5f;

@@ -7,27 +7,27 @@ namespace Assets.Scripts.Util
 {
     public static class BezierHelper
     {
-        public static float AAA(int n, int m, float t)
+        public static float Bernstein(int n, int m, float t)
         {
-            return (float)(BBB(n, m) * Math.Pow(t, n) * Math.Pow(1 - t, m - n));
+            return (float)(Binomial(n, m) * Math.Pow(t, n) * Math.Pow(1 - t, m - n));
         }
-        private static int BBB(int n, int m)
+        private static int Binomial(int n, int m)
         {
-            int mm = 1;
-            int nn = 1;
+            int numerator = 1;
+            int denominator = 1;
             for (int i = 0; i < n; i++)
             {
-                mm *= m - i;
-                nn *= i + 1;
+                numerator *= m - i;
+                denominator *= i + 1;
             }
-            return mm / nn;
+            return numerator / denominator;
         }
         public static Vector2 Bezier(this List<Vector2> Vector2s, float t)
         {
             Vector2 v2 = Vector2.zero;
             for (int i = 0; i < Vector2s.Count; i++)
             {
-                v2 += AAA(i, Vector2s.Count - 1, t) * Vector2s[i];
+                v2 += Bernstein(i, Vector2s.Count - 1, t) * Vector2s[i];
             }
             return v2;
         }

@@ -1029,21 +1029,21 @@ namespace Assets.Scripts.Component.Page
                 {
                     if (generateCol > 1)
                     {
-                        int UpV = getRoundyIndex(jewels_[generateRow, generateCol - 1]);
-                        int UpV1 = getRoundyIndex(jewels_[generateRow, generateCol - 2]);
-                        if (UpV == UpV1)
+                        int LeftV = getRoundyIndex(jewels_[generateRow, generateCol - 1]);
+                        int LeftV1 = getRoundyIndex(jewels_[generateRow, generateCol - 2]);
+                        if (LeftV == LeftV1)
                         {
-                            tarIndex = getIndex(roundyNum, UpV, GameConfig.DISAPPEAR_RATE_H_MIN);
+                            tarIndex = getIndex(roundyNum, LeftV, GameConfig.DISAPPEAR_RATE_H_MIN);
                         }
                         else
                         {
-                            tarIndex = getIndex(roundyNum, UpV, GameConfig.DISAPPEAR_RATE_H_MAX);
+                            tarIndex = getIndex(roundyNum, LeftV, GameConfig.DISAPPEAR_RATE_H_MAX);
                         }
                     }
                     else
                     {
-                        int UpV = getRoundyIndex(jewels_[generateRow, generateCol - 1]);
-                        tarIndex = getIndex(roundyNum, UpV, GameConfig.DISAPPEAR_RATE_H_MIN);
+                        int LeftV = getRoundyIndex(jewels_[generateRow, generateCol - 1]);
+                        tarIndex = getIndex(roundyNum, LeftV, GameConfig.DISAPPEAR_RATE_H_MIN);
                     }
                 }
             }
@@ -1733,18 +1733,18 @@ namespace Assets.Scripts.Component.Page
         }
         void jewels_Refresh()
         {
-            for (int row3 = 0; row3 < GameConfig.ROW; row3++)
+            for (int row = 0; row < GameConfig.ROW; row++)
             {
-                for (int col3 = 0; col3 < GameConfig.COLUMN; col3++)
+                for (int col = 0; col < GameConfig.COLUMN; col++)
                 {
-                    jewels_[row3, col3] = null;
+                    jewels_[row, col] = null;
                 }
             }
-            for (int row4 = 0; row4 < GameConfig.ROW; row4++)
+            for (int row = 0; row < GameConfig.ROW; row++)
             {
-                for (int col4 = 0; col4 < GameConfig.COLUMN; col4++)
+                for (int col = 0; col < GameConfig.COLUMN; col++)
                 {
-                    RoundyEle jewel = jewels_Intial[row4, col4];
+                    RoundyEle jewel = jewels_Intial[row, col];
                     if (jewel.Row != -1 && jewel.Col != -1)
                     {
                         jewels_[jewel.Row, jewel.Col] = jewel;
@@ -2082,9 +2082,9 @@ namespace Assets.Scripts.Component.Page
             {
                 return;
             }
-            int tarUndoCost = Convert.ToInt32(GameConfig.COIN_SAVEME * Math.Pow(2, GameData.Instance.undoTimesSave));
+            int tarSaveMeCost = Convert.ToInt32(GameConfig.COIN_SAVEME * Math.Pow(2, GameData.Instance.undoTimesSave));
             isSaveMeShow = true;
-            SaveMePop.Instance.Cost = tarUndoCost;
+            SaveMePop.Instance.Cost = tarSaveMeCost;
             SaveMePop.Instance.CancelAction = UnSaveAction;
             SaveMePop.Instance.OkAction = SaveAction;
             SaveMePop.Instance.Show(true);
@@ -2099,8 +2099,8 @@ namespace Assets.Scripts.Component.Page
         void SaveAction()
         {
             this.enabled = true;
-            int tarUndoCost = Convert.ToInt32(GameConfig.COIN_SAVEME * Math.Pow(2, GameData.Instance.undoTimesSave));
-            PlayerData.Instance.Coins -= tarUndoCost;
+            int tarSaveMeCost = Convert.ToInt32(GameConfig.COIN_SAVEME * Math.Pow(2, GameData.Instance.undoTimesSave));
+            PlayerData.Instance.Coins -= tarSaveMeCost;
             curCoinEle.tarNumber = PlayerData.Instance.Coins;
             GameData.Instance.undoTimesSave++;
             GameData.Instance.level--;
