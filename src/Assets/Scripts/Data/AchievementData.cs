@@ -223,7 +223,7 @@ namespace Assets.Scripts.Data
 
 		public void Save ()
 		{
-			string str = SerializerHelper.Serialize ((object)_instance);
+			string str = SerializerHelper.Serialize (_instance);
 			Debugger.Debug ("#### Save AchievementData");
 			PlayerPrefs.SetString ("AchievementData", Security.Encrypt(str));
 		}

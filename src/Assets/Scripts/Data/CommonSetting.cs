@@ -71,7 +71,7 @@ namespace Assets.Scripts.Data
 
 		public void Save ()
 		{
-			string str = SerializerHelper.Serialize ((object)_instance);
+			string str = SerializerHelper.Serialize (_instance);
 			Debugger.Debug ("#### Save CommonSetting");
 			PlayerPrefs.SetString ("CommonSetting", Security.Encrypt(str));
 		}

@@ -12,14 +12,10 @@ namespace Assets.Scripts.Util
         
         public static AngleHelper DeltaXYFromAngle(double Distance, double Angle)
         {      
-         
-            double a, b;           
             AngleHelper ah = new AngleHelper();
            
-            a = Distance * Math.Cos(Angle);            
-            b = Distance * Math.Sin(Angle);                                              
-            ah.X = a;
-            ah.Y = b;
+            ah.X = Distance * Math.Cos(Angle);
+            ah.Y = Distance * Math.Sin(Angle);
             
 
             return ah;               

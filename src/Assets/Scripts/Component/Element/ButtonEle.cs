@@ -60,8 +60,8 @@ namespace Assets.Scripts.Component.Element
                 _pressSprite = pressSprite;
                 _backSprite = gameObject.AddUISprite("_buttonGo",
                     sprite, depth, new Vector3(0, 0, 0)).AddPressDragOutReleaseTrigger(
-                    new EventDelegate(new EventDelegate.Callback(this.OnPressed)), new EventDelegate(new EventDelegate.Callback(this.OnDragOuted)),
-                        new EventDelegate(new EventDelegate.Callback(this.OnReleased)));
+                    new EventDelegate(OnPressed), new EventDelegate(OnDragOuted),
+                        new EventDelegate(OnReleased));
                 _buttonGo = _backSprite.gameObject;
                 _backSprite.sprite2D = sprite;
                 if (string.IsNullOrEmpty(pressSound))

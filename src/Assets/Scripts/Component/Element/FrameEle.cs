@@ -45,9 +45,9 @@ namespace Assets.Scripts.Component.Element
             uiSprite.gameObject.transform.localEulerAngles = new Vector3(0, 0, 0);       
 
             uiSprite.AddPressDragOutReleaseTrigger(
-                new EventDelegate(new EventDelegate.Callback(this.OnPressed)),
-                new EventDelegate(new EventDelegate.Callback(this.OnDragOuted)),
-                        new EventDelegate(new EventDelegate.Callback(this.OnReleased)));//添加鼠标拖拽时间
+                new EventDelegate(OnPressed),
+                new EventDelegate(OnDragOuted),
+                        new EventDelegate(OnReleased));//添加鼠标拖拽时间
         }
 
         public void PlayStart(bool loop = false)

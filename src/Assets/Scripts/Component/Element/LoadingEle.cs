@@ -43,7 +43,7 @@ namespace Assets.Scripts.Component.Element
         {
             loadingGo = gameObject.AddGo("loadingGo");
 
-            UI2DSprite loadingSprite = loadingGo.AddUISprite("UISprite", Res.SpriteGet("TRoot", "loadingIcon"), 120, pos);
+            loadingGo.AddUISprite("UISprite", Res.SpriteGet("TRoot", "loadingIcon"), 120, pos);
         }
 
         #endregion

@@ -89,7 +89,7 @@ namespace Assets.Scripts.Component.Page
             base.Initialize();
 
             bgMask = gameObject.AddUISprite("bgMask", "TRoot", "white10_10", 0, new Vector2(0, 0), new Vector4(2, 2, 2, 2), new Vector2(UIRoot.list[0].manualWidth, UIRoot.list[0].manualHeight));
-            bgMask.color = new Color((float)3 / (float)255, (float)25 / (float)255, (float)38 / (float)255);
+            bgMask.color = new Color(3 / 255f, 25 / 255f, 38 / 255f);
             bgMask.AddClickTrigger<UI2DSprite>(new EventDelegate());
 
             this.bg = gameObject.AddUISprite("bg", "Background", "bg_leaderboard", 1, new Vector2(0, 0));

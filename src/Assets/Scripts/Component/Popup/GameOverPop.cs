@@ -279,7 +279,7 @@ namespace Assets.Scripts.Component.Popup
 			bg.transform.DOLocalMoveY(bgPosition.y + 10f, 0.2f).SetDelay(0.2f);
 			bg.transform.DOLocalMoveY(bgPosition.y, 0.2f).SetDelay(0.4f).OnComplete(ShowComplete);
 
-			NameLabel.text = PlayerData.Instance.Name.ToString();
+			NameLabel.text = PlayerData.Instance.Name;
 			AchievementData.Instance.gameOverAll += 1; //为游戏结束成就进行计数
 
 			// 播放声音

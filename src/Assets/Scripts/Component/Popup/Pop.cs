@@ -70,8 +70,7 @@ namespace Assets.Scripts.Component.Popup
                     {
                         for (int i = PopList.Count - 1; i >= 0; i--)
                         {
-                            var temPop = PopList[i];
-                            temPop.Close();
+                            PopList[i].Close();
                         }
                     }
                 }
