@@ -56,7 +56,7 @@ namespace Assets.Scripts.Component.Element
             {
                 if (curSprite.gameObject.activeSelf == false)
                 {
-                    curSprite.gameObject.gameObject.SetActive(true);
+                    curSprite.gameObject.SetActive(true);
                 }
 
                 Velocity += Acceleration * Time.deltaTime;
@@ -82,7 +82,7 @@ namespace Assets.Scripts.Component.Element
             {
                 if (curSprite.gameObject.activeSelf == true)
                 {
-                    curSprite.gameObject.gameObject.SetActive(false);
+                    curSprite.gameObject.SetActive(false);
                 }
             }
             ElapseTime += Time.deltaTime;

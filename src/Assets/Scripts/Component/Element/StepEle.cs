@@ -145,52 +145,52 @@ namespace Assets.Scripts.Component.Element
             switch (LevelIndex)
             {
                 case 1:
-                    stepDarkSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "1_1");
-                    stepSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "1_2");
+                    stepDarkSprite = Res.SpriteGet("StepScreen", "1_1");
+                    stepSprite = Res.SpriteGet("StepScreen", "1_2");
                     break;
                 case 10:
-                    stepDarkSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "10_1");
-                    stepSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "10_2");
+                    stepDarkSprite = Res.SpriteGet("StepScreen", "10_1");
+                    stepSprite = Res.SpriteGet("StepScreen", "10_2");
                     break;
                 case 20:
-                    stepDarkSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "20_1");
-                    stepSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "20_2");
+                    stepDarkSprite = Res.SpriteGet("StepScreen", "20_1");
+                    stepSprite = Res.SpriteGet("StepScreen", "20_2");
                     break;
                 case 30:
-                    stepDarkSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "30_1");
-                    stepSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "30_2");
+                    stepDarkSprite = Res.SpriteGet("StepScreen", "30_1");
+                    stepSprite = Res.SpriteGet("StepScreen", "30_2");
                     break;
                 case 40:
-                    stepDarkSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "40_1");
-                    stepSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "40_2");
+                    stepDarkSprite = Res.SpriteGet("StepScreen", "40_1");
+                    stepSprite = Res.SpriteGet("StepScreen", "40_2");
                     break;
                 case 50:
-                    stepDarkSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "50_1");
-                    stepSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "50_2");
+                    stepDarkSprite = Res.SpriteGet("StepScreen", "50_1");
+                    stepSprite = Res.SpriteGet("StepScreen", "50_2");
                     break;
                 case 60:
-                    stepDarkSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "60_1");
-                    stepSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "60_2");
+                    stepDarkSprite = Res.SpriteGet("StepScreen", "60_1");
+                    stepSprite = Res.SpriteGet("StepScreen", "60_2");
                     break;
                 case 70:
-                    stepDarkSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "70_1");
-                    stepSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "70_2");
+                    stepDarkSprite = Res.SpriteGet("StepScreen", "70_1");
+                    stepSprite = Res.SpriteGet("StepScreen", "70_2");
                     break;
                 case 80:
-                    stepDarkSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "80_1");
-                    stepSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "80_2");
+                    stepDarkSprite = Res.SpriteGet("StepScreen", "80_1");
+                    stepSprite = Res.SpriteGet("StepScreen", "80_2");
                     break;
                 case 90:
-                    stepDarkSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "90_1");
-                    stepSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "90_2");
+                    stepDarkSprite = Res.SpriteGet("StepScreen", "90_1");
+                    stepSprite = Res.SpriteGet("StepScreen", "90_2");
                     break;
                 case 100:
-                    stepDarkSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "100_1");
-                    stepSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "100_2");
+                    stepDarkSprite = Res.SpriteGet("StepScreen", "100_1");
+                    stepSprite = Res.SpriteGet("StepScreen", "100_2");
                     break;
                 default:
-                    stepDarkSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "btn_little_off");
-                    stepSprite = Assets.Scripts.Util.Res.SpriteGet("StepScreen", "btn_little_on");
+                    stepDarkSprite = Res.SpriteGet("StepScreen", "btn_little_off");
+                    stepSprite = Res.SpriteGet("StepScreen", "btn_little_on");
                     break;
             }
 

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Assets.Scripts.Data;
+using Assets.Scripts.Util;
 using UnityEngine;
 using DG.Tweening;
 
@@ -27,15 +29,15 @@ namespace Assets.Scripts.Component.Element
 
             if (_type == "Roundy_Boy")
             {
-                spriteList.Add(Assets.Scripts.Util.Res.SpriteGet("MenuScreen", "bg_roundy_boy_0"));
-                spriteList.Add(Assets.Scripts.Util.Res.SpriteGet("MenuScreen", "bg_roundy_boy_1"));
-                spriteList.Add(Assets.Scripts.Util.Res.SpriteGet("MenuScreen", "bg_roundy_boy_2"));
+                spriteList.Add(Res.SpriteGet("MenuScreen", "bg_roundy_boy_0"));
+                spriteList.Add(Res.SpriteGet("MenuScreen", "bg_roundy_boy_1"));
+                spriteList.Add(Res.SpriteGet("MenuScreen", "bg_roundy_boy_2"));
             }
             else
             {
-                spriteList.Add(Assets.Scripts.Util.Res.SpriteGet("MenuScreen", "bg_roundy_girl_0"));
-                spriteList.Add(Assets.Scripts.Util.Res.SpriteGet("MenuScreen", "bg_roundy_girl_1"));
-                spriteList.Add(Assets.Scripts.Util.Res.SpriteGet("MenuScreen", "bg_roundy_girl_2"));
+                spriteList.Add(Res.SpriteGet("MenuScreen", "bg_roundy_girl_0"));
+                spriteList.Add(Res.SpriteGet("MenuScreen", "bg_roundy_girl_1"));
+                spriteList.Add(Res.SpriteGet("MenuScreen", "bg_roundy_girl_2"));
             }
 
 
@@ -63,31 +65,31 @@ namespace Assets.Scripts.Component.Element
         {
             if (_type == "Roundy_Boy")
             {
-                if (Assets.Scripts.Data.CommonSetting.Instance.IsSound)
+                if (CommonSetting.Instance.IsSound)
                 {
                     soundIndex = UnityEngine.Random.Range(1, 4);
                     if (soundIndex == 1 || soundIndex == 2)
                     {
-                        AudioSource.PlayClipAtPoint(Assets.Scripts.Util.Res.AudioClips[string.Format("roundy{0}", soundIndex)], new Vector3(0, 0, 0));
+                        AudioSource.PlayClipAtPoint(Res.AudioClips[string.Format("roundy{0}", soundIndex)], new Vector3(0, 0, 0));
                     }
                     else
                     {
-                        AudioSource.PlayClipAtPoint(Assets.Scripts.Util.Res.AudioClips[string.Format("select1", soundIndex)], new Vector3(0, 0, 0));                        
+                        AudioSource.PlayClipAtPoint(Res.AudioClips[string.Format("select1", soundIndex)], new Vector3(0, 0, 0));                        
                     }
                 }
             }
             else
             {
-                if (Assets.Scripts.Data.CommonSetting.Instance.IsSound)
+                if (CommonSetting.Instance.IsSound)
                 {
                     soundIndex = UnityEngine.Random.Range(1, 3);
                     if (soundIndex == 1)
                     {
-                        AudioSource.PlayClipAtPoint(Assets.Scripts.Util.Res.AudioClips[string.Format("rounie{0}", "2")], new Vector3(0, 0, 0));
+                        AudioSource.PlayClipAtPoint(Res.AudioClips[string.Format("rounie{0}", "2")], new Vector3(0, 0, 0));
                     }
                     else
                     {
-                        AudioSource.PlayClipAtPoint(Assets.Scripts.Util.Res.AudioClips[string.Format("select0", soundIndex)], new Vector3(0, 0, 0));  
+                        AudioSource.PlayClipAtPoint(Res.AudioClips[string.Format("select0", soundIndex)], new Vector3(0, 0, 0));  
                     }
                 }
             }

@@ -17,19 +17,19 @@ namespace Assets.Scripts.Component.Element
 
         public void Initialize()
         {
-            Star1 = this.gameObject.AddUISprite("Star1", Assets.Scripts.Util.Res.SpriteGet("GameScreen", "guang"), 110, new Vector2(0, 0));
+            Star1 = this.gameObject.AddUISprite("Star1", Res.SpriteGet("GameScreen", "guang"), 110, new Vector2(0, 0));
             Star1.gameObject.transform.localPosition = new Vector3(11.4f, 354.2f, 0f);
             Star1.gameObject.SetActive(false);
 
-            Star2 = this.gameObject.AddUISprite("Star2", Assets.Scripts.Util.Res.SpriteGet("GameScreen", "guang"), 110, new Vector2(0, 0));
+            Star2 = this.gameObject.AddUISprite("Star2", Res.SpriteGet("GameScreen", "guang"), 110, new Vector2(0, 0));
             Star2.gameObject.transform.localPosition = new Vector3(69.6f, 371.3f, 0f);
             Star2.gameObject.SetActive(false);
 
-            Star3 = this.gameObject.AddUISprite("Star3", Assets.Scripts.Util.Res.SpriteGet("GameScreen", "guang"), 110, new Vector2(0, 0));
+            Star3 = this.gameObject.AddUISprite("Star3", Res.SpriteGet("GameScreen", "guang"), 110, new Vector2(0, 0));
             Star3.gameObject.transform.localPosition = new Vector3(-87.3f, 378.2f, 0f);
             Star3.gameObject.SetActive(false);
 
-            Star4 = this.gameObject.AddUISprite("Star4", Assets.Scripts.Util.Res.SpriteGet("GameScreen", "guang"), 110, new Vector2(0, 0));
+            Star4 = this.gameObject.AddUISprite("Star4", Res.SpriteGet("GameScreen", "guang"), 110, new Vector2(0, 0));
             Star4.gameObject.transform.localPosition = new Vector3(-38f, 368.1f, 0f);
             Star4.gameObject.SetActive(false);
         }

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Assets.Scripts.Component.Page;
+using Assets.Scripts.Data;
 using Assets.Scripts.Util;
 using UnityEngine;
 using DG.Tweening;
@@ -22,7 +24,7 @@ namespace Assets.Scripts.Component.Element
         {
             TarPosition = new Vector3(123.4f, 331f, 0f);
 
-            Target2DSprite = this.gameObject.AddUISprite("Target2DSprite", Assets.Scripts.Util.Res.SpriteGet("GameScreen", "levelclear"), 22, new Vector2(0, 0));
+            Target2DSprite = this.gameObject.AddUISprite("Target2DSprite", Res.SpriteGet("GameScreen", "levelclear"), 22, new Vector2(0, 0));
 
             this.gameObject.SetActive(false);
         }
@@ -43,19 +45,19 @@ namespace Assets.Scripts.Component.Element
             this.gameObject.transform.localScale = new Vector3(3.6f, 3.6f, 3.6f);
             this.gameObject.transform.DOScale(1f, 0.36f);
 
-            this.gameObject.transform.transform.localPosition = new Vector3(0f, -300f, 0f);
+            this.gameObject.transform.localPosition = new Vector3(0f, -300f, 0f);
             this.gameObject.transform.DOLocalMove(TarPosition, 0.36f, false).OnComplete(PlayEffectComplete);
 
-            if (Assets.Scripts.Data.CommonSetting.Instance.IsSound)
+            if (CommonSetting.Instance.IsSound)
             {
-                AudioSource.PlayClipAtPoint(Assets.Scripts.Util.Res.AudioClips["get_target"], new Vector3(0, 0, 0));
+                AudioSource.PlayClipAtPoint(Res.AudioClips["get_target"], new Vector3(0, 0, 0));
             }
 
 
             List<Sprite> list = new List<Sprite>();
-            list.Add(Assets.Scripts.Util.Res.SpriteGet("TRoot", "star_perfect1"));
-            list.Add(Assets.Scripts.Util.Res.SpriteGet("TRoot", "star_perfect2"));
-            ParticleEleContainer particleEleContainer = Assets.Scripts.Util.Extension.AddGo(Assets.Scripts.Component.Page.GamePage.Instance.frontContainer.gameObject, "ParticleEleContainer", string.Empty).AddComponent<ParticleEleContainer>();
+            list.Add(Res.SpriteGet("TRoot", "star_perfect1"));
+            list.Add(Res.SpriteGet("TRoot", "star_perfect2"));
+            ParticleEleContainer particleEleContainer = GamePage.Instance.frontContainer.gameObject.AddGo("ParticleEleContainer", string.Empty).AddComponent<ParticleEleContainer>();
             particleEleContainer.ParticleEleContainerType = string.Empty;
             particleEleContainer.Depth = 140;
             particleEleContainer.gameObject.transform.localPosition = TarPosition + new Vector3(0, 40, 0);

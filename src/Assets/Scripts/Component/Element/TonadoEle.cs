@@ -1,3 +1,4 @@
+using Assets.Scripts.Data;
 using Assets.Scripts.Util;
 using UnityEngine;
 
@@ -22,11 +23,11 @@ namespace Assets.Scripts.Component.Element
 
         public void Initialize(int depth, Vector3 curPosition)
         {
-            TonadoUISprite = this.gameObject.AddUISprite("TonadoUISprite", Assets.Scripts.Util.Res.SpriteGet("GameScreen", "hd_scroll"), 40, new Vector2(0, 0));
-            TonadoFrontUISprite = this.gameObject.AddUISprite("TonadoFrontUISprite", Assets.Scripts.Util.Res.SpriteGet("GameScreen", "hd_scale"), 40, new Vector2(0, 0));
+            TonadoUISprite = this.gameObject.AddUISprite("TonadoUISprite", Res.SpriteGet("GameScreen", "hd_scroll"), 40, new Vector2(0, 0));
+            TonadoFrontUISprite = this.gameObject.AddUISprite("TonadoFrontUISprite", Res.SpriteGet("GameScreen", "hd_scale"), 40, new Vector2(0, 0));
             TonadoFrontUISprite.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
-            Sound = Assets.Scripts.Util.Extension.AddGo(this.gameObject, "Sound", string.Empty).AddComponent<AudioSource>();
-            Sound.clip = Assets.Scripts.Util.Res.AudioClips["tonado"];
+            Sound = this.gameObject.AddGo("Sound", string.Empty).AddComponent<AudioSource>();
+            Sound.clip = Res.AudioClips["tonado"];
             Sound.loop = true;
             Sound.playOnAwake = false;
             this.gameObject.SetActive(false);
@@ -51,7 +52,7 @@ namespace Assets.Scripts.Component.Element
             IsPlay = true;
             IsScale = false;
 
-            if (Assets.Scripts.Data.CommonSetting.Instance.IsSound && (!Sound.isPlaying))
+            if (CommonSetting.Instance.IsSound && (!Sound.isPlaying))
             {
                 Sound.Play();
             }

@@ -9,13 +9,13 @@ namespace Assets.Scripts.Component.Element {
         protected void Start() {}
 
         public void Initialize_CoinCost(string numString, Vector3 localPosition) {
-            numberLabel = gameObject.AddTTLabel("numberLabel", Util.Res.Arial, 30);
+            numberLabel = gameObject.AddTTLabel("numberLabel", Res.Arial, 30);
             numberLabel.depth = 120;
             numberLabel.text = numString;
             numberLabel.color = new Color(1, 0.627451f, 0.141176f);
             numberLabel.fontStyle = FontStyle.Bold;
             numberLabel.effectStyle = UILabel.Effect.Shadow;
-            transform.transform.localPosition = localPosition;
+            transform.localPosition = localPosition;
             DOTween.To(() => numberLabel.alpha, x => numberLabel.alpha = x, 0f, 1f).SetDelay(1f);
             transform.DOLocalMoveY(transform.localPosition.y + 36, 2f).OnComplete(OnComplete);
         }
