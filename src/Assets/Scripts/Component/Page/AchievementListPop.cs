@@ -148,7 +148,7 @@ namespace Assets.Scripts.Component.Page
             achievementEleList = new List<AchievementEle>();
 
             Vector3 newPos = new Vector3(0, -180, 0);
-            for (int i = 1; i <= 28; i++)
+            for (int i = 1; i <= AchievementData.LEVEL_TOP_10; i++)
             {
                 AchievementEle achievement = containerSprite.gameObject.AddGo("Item").AddComponent<AchievementEle>();
                 achievement.Initialize(i);
@@ -162,7 +162,7 @@ namespace Assets.Scripts.Component.Page
         public override void Show(bool dispaly)
         {
             this.coinEle.SetNumber(PlayerData.Instance.Coins);
-            for (int i = 1; i <= 28; i++)
+            for (int i = 1; i <= AchievementData.LEVEL_TOP_10; i++)
             {
                 AchievementEle achievement = achievementEleList[i - 1];
                 achievement.Intial();
