@@ -636,7 +636,8 @@ namespace Assets.Scripts.Component.Element
                                 CurPosition.y = TarPosition.y;
                                 isNormal = true;
                                 IsFall = false;
-                                FallCount--;
+                                if (!isDisappear)
+                                    FallCount--;
                             }
                         }
                         else
@@ -656,7 +657,8 @@ namespace Assets.Scripts.Component.Element
                                     CurPosition.x = TarPosition.x;
                                     isNormal = true;
                                     isLeft = false;
-                                    LeftCount--;
+                                    if (!isDisappear)
+                                        LeftCount--;
                                 }
                             }
                             else
