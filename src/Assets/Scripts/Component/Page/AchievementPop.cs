@@ -270,6 +270,7 @@ namespace Assets.Scripts.Component.Page
 
         public void CloseComplete()
         {
+            this.bg.gameObject.transform.DOKill();
             base.Close();
             if (CompleteAction != null)
             {
