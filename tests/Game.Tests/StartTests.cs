@@ -38,15 +38,15 @@ namespace Game.Tests
             var played = PlayerRun.Launch(dir, "wait 1;tap HelpPop/bg/btnLeft;wait 1;tap HomePage/bg/btnPlay;wait 4;tap gameContainerGo/66;tap gameContainerGo/66;wait 3;show;pause");
             var game = PlayerRun.Saved<GameData>(dir);
             Assert.Equal(1, game.level);
-            Assert.Equal(180, game.score);
-            Assert.Contains("curScoreEle/numberLabel 180", played.Output);
+            Assert.Equal(20, game.score);
+            Assert.Contains("curScoreEle/numberLabel 20", played.Output);
             Assert.Equal(10, game.RoundyBanks.Length);
 
             var prefs = File.ReadAllText(Path.Combine(dir, "PlayerPrefs.xml"));
             File.WriteAllText(Path.Combine(dir, "PlayerPrefs.xml"), prefs.Replace(PlayerRun.Prefs(dir)["PlayerData"], "damaged"));
             var again = PlayerRun.Launch(dir, "wait 2;show");
             Assert.Contains("HomePage/bg/btnContinue/_buttonGo", again.Output);
-            Assert.Equal(180, PlayerRun.Saved<GameData>(dir).score);
+            Assert.Equal(20, PlayerRun.Saved<GameData>(dir).score);
             Assert.Equal(game.RoundyBanks[9][0].jewName, PlayerRun.Saved<GameData>(dir).RoundyBanks[9][0].jewName);
             var player = PlayerRun.Saved<PlayerData>(dir);
             Assert.Equal(200, player.Coins);

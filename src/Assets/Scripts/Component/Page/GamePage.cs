@@ -1051,8 +1051,8 @@ namespace Assets.Scripts.Component.Page
             {
                 if (generateCol == 0 || generateCol == 1)
                 {
-                    int UpV = getRoundyIndex(jewels_[generateRow + 1, 0]);
-                    int UpV1 = getRoundyIndex(jewels_[generateRow + 2, 0]);
+                    int UpV = getRoundyIndex(jewels_[generateRow + 1, generateCol]);
+                    int UpV1 = getRoundyIndex(jewels_[generateRow + 2, generateCol]);
                     if (UpV == UpV1)//（预判下一个方块是否与上2个方块颜色一样）
                     {
                         tarIndex = getIndex(roundyNum, UpV, GameConfig.DISAPPEAR_RATE_V_MIN);
