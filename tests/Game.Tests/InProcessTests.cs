@@ -102,13 +102,20 @@ namespace Game.Tests
         public void TheDebugOverlayShowsTheLastLinesSet()
         {
             var go = new GameObject("debug");
-            go.AddComponent<DebugStreamer>().numberOfLines = 2;
+            var streamer = go.AddComponent<DebugStreamer>();
+            streamer.numberOfLines = 2;
             foreach (var line in new[] { "one", "two", "three" })
             {
                 DebugStreamer.message = line;
                 PlayerLoop.RunFrame();
             }
             Assert.Equal("two\nthree", UnityEngine.Object.FindObjectsOfType<GUIText>().Single().text);
+
+            streamer.enabled = false;
+            streamer.enabled = true;
+            DebugStreamer.message = "four";
+            PlayerLoop.RunFrame();
+            Assert.Equal("three\nfour", UnityEngine.Object.FindObjectsOfType<GUIText>().Single().text);
             UnityEngine.Object.DestroyImmediate(go);
         }
     }

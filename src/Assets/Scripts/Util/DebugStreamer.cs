@@ -52,7 +52,7 @@ public class DebugStreamer : MonoBehaviour
     string[] pattern = new string[] { "-", @"\", "|", "/" };
     int patternIndex;
 
-    void Awake()
+    void OnEnable()
     {
         // create a debug streamer game object
         guiObj = new GameObject("Debug Streamer");
