@@ -75,7 +75,7 @@ namespace Assets.Scripts.Component.Element
                 transform.localEulerAngles = new Vector3(
                     0f,
                     0f,
-                    Rotation * Convert.ToSingle(360 / Math.PI));
+                    Rotation * Convert.ToSingle(180 / Math.PI));
                 transform.localScale = new Vector3(Scale, Scale, 1f);
             }
             else
