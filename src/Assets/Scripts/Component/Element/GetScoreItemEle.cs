@@ -51,11 +51,11 @@ namespace Assets.Scripts.Component.Element
             CurSpeed = TarPosition - CurPosition;
             SpeedScale -= Time.deltaTime;
 
-            if (Math.Abs(CurSpeed.y) < 100)
+            if (Math.Abs(CurSpeed.y) < 100 && Math.Abs(CurSpeed.y) >= 60)
             {
                 SpeedScale = 2;
             }
-            else if (Math.Abs(CurSpeed.y) < 60)
+            else if (Math.Abs(CurSpeed.y) < 60 && Math.Abs(CurSpeed.y) >= 20)
             {
                 SpeedScale = 1;
             }
@@ -75,7 +75,7 @@ namespace Assets.Scripts.Component.Element
             gameObject.transform.localPosition = CurPosition;
 
 
-            if (Math.Abs(CurSpeed.y) < 100)
+            if (Math.Abs(CurSpeed.y) < 100 && Math.Abs(CurSpeed.y) >= 60)
             {
                 ScoreLabel.alpha -= 0.6f * Time.deltaTime;
                 if (transform.localScale.x > 0.4f)
