@@ -367,7 +367,7 @@ namespace Assets.Scripts.Component.Page
                 scoreList[i].rank = i + 1;
                 if (i < _globalItemList.Count)
                 {
-
+                    _globalItemList[i].gameObject.SetActive(true);
                     _globalItemList[i].UpdateScore(scoreList[i]);
                 }
                 else
@@ -379,6 +379,10 @@ namespace Assets.Scripts.Component.Page
                 }
             }
 
+            for (int i = scoreList.Count; i < _globalItemList.Count; i++)
+            {
+                _globalItemList[i].gameObject.SetActive(false);
+            }
             _globalNullGo.transform.localPosition = _globalItemStartPosition + _globalItemLineHeight * scoreList.Count;
 
             if (!AchievementData.Instance.achi_level_top_10 && isInTen)
@@ -400,7 +404,7 @@ namespace Assets.Scripts.Component.Page
                 scoreList[i].rank = i + 1;
                 if (i < _friendItemList.Count)
                 {
-
+                    _friendItemList[i].gameObject.SetActive(true);
                     _friendItemList[i].UpdateScore(scoreList[i]);
                 }
                 else
@@ -412,6 +416,10 @@ namespace Assets.Scripts.Component.Page
                 }
             }
 
+            for (int i = scoreList.Count; i < _friendItemList.Count; i++)
+            {
+                _friendItemList[i].gameObject.SetActive(false);
+            }
             _friendInviteButtonEle.transform.localPosition = _friendItemStartPosition + _friendItemLineHeight * scoreList.Count;
             _friendNullGo.transform.localPosition = _friendInviteButtonEle.transform.localPosition - new Vector3(0, 80, 0);
 
