@@ -64,6 +64,11 @@ public class AdHub : MonoBehaviour
         {
             _currentBanner.Hide();
         }
+        if (_bannerLoading)
+        {
+            UnSubscribeEvents(_nextBanner);
+            _bannerLoading = false;
+        }
         RequestBanner();
     }
 
