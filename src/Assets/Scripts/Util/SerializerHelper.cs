@@ -16,9 +16,9 @@ namespace Assets.Game.Util
             var ret = false;
             try
             {
-                if (!Directory.Exists(Path.GetDirectoryName(path)))
+                if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(path))))
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(path));
+                    Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
                 }
 
                 if (isBinaryFile)
@@ -95,7 +95,7 @@ namespace Assets.Game.Util
             object obj = null;
             try
             {
-                if (!Directory.Exists(Path.GetDirectoryName(path)) || !File.Exists(path))
+                if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(path))) || !File.Exists(path))
                 {
                     return obj;
                 }
