@@ -27,6 +27,8 @@ public static class Social
     public static void Initialize()
     {
         ProfileEvents.OnLoginFinished += OnLoginFinished;
+        ProfileEvents.OnLoginCancelled += provider => IsSocialLogging = false;
+        ProfileEvents.OnLoginFailed += (provider, message) => IsSocialLogging = false;
         ProfileEvents.OnInviteSuccess += (provider, invitedIds) => Debugger.Debug("#### Social invited " + invitedIds.Count + " friends.");
     }
 
@@ -55,7 +57,7 @@ public static class Social
 
     public static void SubmitScore(string board, int score)
     {
-        Scores.Submit(board, PlayerData.Instance.userId, PlayerData.Instance.Name, score);
+        Scores.Submit(board, PlayerData.Instance.userId, PlayerData.Instance.Name, score, EnvironmentInfo.TwoLetterISORegionName, Application.platform.ToString());
     }
 
     public static void LoadScore(int start, int count)
@@ -94,8 +96,8 @@ public static class Social
             playerName = record.Name,
             score = record.Score,
             rank = record.Rank,
-            region = EnvironmentInfo.TwoLetterISORegionName,
-            platform = Application.platform.ToString()
+            region = record.Region,
+            platform = record.Platform
         };
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for Soomla Profile and the Facebook sign-in behind it: it signs in one local user (profile id, name and
-// e-mail from this machine's user) and lists no friends. Login finishes in the next frame.
+// e-mail from this machine's user) and lists no friends. Login finishes in the next frame; it is never cancelled and
+// never fails.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -26,6 +27,8 @@ namespace Soomla.Profile
     public static class ProfileEvents
     {
         public static Action<UserProfile> OnLoginFinished = delegate { };
+        public static Action<Provider> OnLoginCancelled = delegate { };
+        public static Action<Provider, string> OnLoginFailed = delegate { };
         public static Action<Provider, List<string>> OnInviteSuccess = delegate { };
     }
 
